@@ -18,7 +18,6 @@ namespace SkySonde_Processor
             WATER
         };
 
-        static public CultureInfo InvariantCultureInfo = null;
 
         public class OzonesondeSolution
         {

@@ -773,24 +773,5 @@ namespace SkySonde_Processor
             setProgress(100);
         }
 
-
-        /// <summary>
-        /// Ozonesonde solution.
-        /// </summary>
-        private class OzonesondeSolution
-        {
-            public string Description;
-            public double KIFraction;
-            public double BufferFraction;
-            public double KBrFraction;
-
-            public OzonesondeSolution(string description, double kIFraction, double bufferFraction, double kBrFraction)
-            {
-                Description = description;
-                KIFraction = kIFraction;
-                BufferFraction = bufferFraction;
-                KBrFraction = kBrFraction;
-            }
-        }
     }
 }

@@ -4,7 +4,7 @@ using System.Windows.Forms;
 
 using ZedGraph;
 
-using SkySonde_Processor.DataModels.PlottableData;
+using static SkySonde_Processor.DataModels.PlottableData;
 using SkySonde_Processor.DataModels.Names;
 
 namespace SkySonde_Processor

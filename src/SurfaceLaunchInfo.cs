@@ -3,6 +3,7 @@ using System.Linq;
 using System.Windows.Forms;
 
 using SkySonde_Processor.DataModels;
+using Names = SkySonde_Processor.DataModels.Names;
 using QuavedexLib;
 using ZedGraph;
 using System.Drawing;

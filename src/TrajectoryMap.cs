@@ -168,10 +168,10 @@ namespace SkySonde_Processor
         /// entries skipped for NaN, so "3 of 5" always means the third list item. This method needs
         /// mapOverlay, which exists only if the constructor got past its creation.
         /// </summary>
-        public void AddMLSSatelliteMarkers(List<ErikExtraCalculationLibrary.ExtraCalculations.SatelliteCoincidenceForMapping> mlsCoincidenceList)
+        public void AddMLSSatelliteMarkers(List<ExtraCalculations.SatelliteCoincidenceForMapping> mlsCoincidenceList)
         {
             int i = 1;
-            foreach(ErikExtraCalculationLibrary.ExtraCalculations.SatelliteCoincidenceForMapping mlsCoincidence in mlsCoincidenceList)
+            foreach(ExtraCalculations.SatelliteCoincidenceForMapping mlsCoincidence in mlsCoincidenceList)
             {
                 if (!Double.IsNaN(mlsCoincidence.Lat) && !Double.IsNaN(mlsCoincidence.Lon))
                 {

@@ -2,6 +2,7 @@ using System.Windows.Forms;
 
 using AllenLib;
 using SkySonde_Processor.Messaging;
+using Message = SkySonde_Processor.Messaging.Message;
 using SkySonde_Processor.DataModels;
 
 namespace SkySonde_Processor.Controllers

@@ -7,6 +7,7 @@ using SkySonde_Processor.Classes;
 using SkySonde_Processor.DataModels.Names;
 using QuavedexLib;
 using SkySonde_Processor.DataModels.HygrometerCalibration;
+using HygrometerCalibration = SkySonde_Processor.DataModels.HygrometerCalibration;
 
 namespace SkySonde_Processor.Controllers
 {

@@ -3,6 +3,7 @@ using MathNet.Numerics;
 using MathNet.Numerics.LinearAlgebra;
 using MLSSatelliteWVMRLibrary;
 using SkySonde_Processor.DataModels;
+using HygrometerCalibration = SkySonde_Processor.DataModels.HygrometerCalibration;
 using SkySonde_Processor.Messaging;
 using System;
 using System.Drawing;

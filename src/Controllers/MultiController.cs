@@ -4,8 +4,9 @@ using System.Linq;
 using System.Windows.Forms;
 using SkySonde_Processor.DataModels;
 using SkySonde_Processor.DataModels.Names;
-using SkySonde_Processor.DataModels.PlottableData;
+using static SkySonde_Processor.DataModels.PlottableData;
 using SkySonde_Processor.DataModels.PressureAltitudeSource;
+using PressureAltitudeSource = SkySonde_Processor.DataModels.PressureAltitudeSource;
 using AllenLib;
 using static SkySonde_Processor.DataModels.DataRow;
 using SkySonde_Processor.Messaging;
@@ -17,6 +18,7 @@ using System.Drawing.Drawing2D;
 using System.Threading;
 using static ManipDialog;
 using static SkySonde_Processor.Messaging.Message;
+using Message = SkySonde_Processor.Messaging.Message;
 
 namespace SkySonde_Processor.Controllers
 {

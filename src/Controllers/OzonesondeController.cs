@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
 using SkySonde_Processor.DataModels;
+using PumpEfficiency = SkySonde_Processor.DataModels.PumpEfficiency;
 using System.IO;
 using MLSSatelliteWVMRLibrary;
 using static SkySonde_Processor.DataModels.DobsonOnlineData;
@@ -511,7 +512,7 @@ namespace SkySonde_Processor.Controllers
                             // plotted.
                             try
                             {
-                                DataSet omiDataSet = new SatelliteOzoneDataSet(
+                                SatelliteOzoneDataSet omiDataSet = new SatelliteOzoneDataSet(
                                         SatelliteOzoneDataSet.SatelliteType.OMI,
                                         launchDateTime, radiosondeData.StationLatitude,
                                         radiosondeData.StationLongitude,
@@ -539,7 +540,7 @@ namespace SkySonde_Processor.Controllers
                                         new PlottableData(seriesSettings);
                                 plotControl.AddPlottableData(PlottableData);
 
-                                DataSet omiDataSetOmps = new SatelliteOzoneDataSet(
+                                SatelliteOzoneDataSet omiDataSetOmps = new SatelliteOzoneDataSet(
                                         SatelliteOzoneDataSet.SatelliteType.OMPS,
                                         launchDateTime, radiosondeData.StationLatitude,
                                         radiosondeData.StationLongitude,

@@ -5,6 +5,7 @@ using RadiosondeParsingLibrary;
 using SkySonde_Processor.Controllers;
 using System.Linq;
 using SkySonde_Processor.DataModels;
+using PressureAltitudeSource = SkySonde_Processor.DataModels.PressureAltitudeSource;
 using SkySonde_Processor.Messaging;
 using ZedGraph;
 

@@ -19,8 +19,8 @@ namespace SkySonde_Processor.DataModels
 		protected RadiosondeData radiosondeData;
 		protected SkySonde_Processor.DataModels.PumpEfficiency.PumpEfficiency pumpEfficiency;
 		private AbstractController.SetProgressDelegate setProgress;
-		protected MLSSatelliteWVMRLibrary.SatelliteOzoneProfileDataSet mlsDataSet = null;
-		protected MLSSatelliteWVMRLibrary.SatelliteOzoneProfileDataSet mlsNRTDataSet = null;
+		protected SatelliteOzoneProfileDataSet mlsDataSet = null;
+		protected SatelliteOzoneProfileDataSet mlsNRTDataSet = null;
 		/// <summary>
 		/// Shared by all instances and built on the first total column run.
 		/// </summary>

@@ -4,6 +4,7 @@ using System.Drawing.Drawing2D;
 using System.Windows.Forms;
 using ZedGraph;
 using SkySonde_Processor.Messaging;
+using Message = SkySonde_Processor.Messaging.Message;
 
 namespace SkySonde_Processor.DataModels
 {

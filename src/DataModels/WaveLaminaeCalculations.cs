@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using AllenLib;
 using MathNet.Numerics.Interpolation;
+using MathNet.Numerics;
 using MathNet.Numerics.Statistics;
 using static SkySonde_Processor.Common;
 using SkySonde_Processor.Properties;
