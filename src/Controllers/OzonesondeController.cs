@@ -229,7 +229,7 @@ namespace SkySonde_Processor.Controllers
                             seriesSettings.IsX2Axis = true;
                             seriesSettings.AscentColor = Color.LightBlue;
                             seriesSettings.AscentDescentMode =
-                                    PlottableData.AscentDescentType.ASCENT;
+                                    DataModels.PlottableData.AscentDescentType.ASCENT;
 
                             PlottableData PlottableData =
                                     new PlottableData(seriesSettings);
@@ -295,7 +295,7 @@ namespace SkySonde_Processor.Controllers
                             seriesSettings.IsX2Axis = true;
                             seriesSettings.AscentColor = Color.LightBlue;
                             seriesSettings.AscentDescentMode =
-                                    PlottableData.AscentDescentType.ASCENT;
+                                    DataModels.PlottableData.AscentDescentType.ASCENT;
 
                             PlottableData PlottableData =
                                     new PlottableData(seriesSettings);
@@ -406,7 +406,7 @@ namespace SkySonde_Processor.Controllers
                             seriesSettings.IsX2Axis = true;
                             seriesSettings.AscentColor = System.Drawing.Color.Black;
                             seriesSettings.AscentDescentMode =
-                                    PlottableData.AscentDescentType.ASCENT;
+                                    DataModels.PlottableData.AscentDescentType.ASCENT;
                             seriesSettings.BadDataVisible = false;
                             seriesSettings.LineSize = 1;
                             seriesSettings.LineVisible = true;
@@ -533,7 +533,7 @@ namespace SkySonde_Processor.Controllers
                                 seriesSettings.AscentColor = Color.Blue;
                                 seriesSettings.SymbolSize = 5;
                                 seriesSettings.AscentDescentMode =
-                                        PlottableData.AscentDescentType.ASCENT;
+                                        DataModels.PlottableData.AscentDescentType.ASCENT;
                                 seriesSettings.UseAscentDescentLabels = false;
 
                                 PlottableData PlottableData =
@@ -590,7 +590,7 @@ namespace SkySonde_Processor.Controllers
                                 seriesSettings.AscentColor = Color.Green;
                                 seriesSettings.SymbolSize = 5;
                                 seriesSettings.AscentDescentMode =
-                                        PlottableData.AscentDescentType.ASCENT;
+                                        DataModels.PlottableData.AscentDescentType.ASCENT;
                                 seriesSettings.UseAscentDescentLabels = false;
 
                                 // Make a range filter so we only see around the launch date
@@ -632,7 +632,7 @@ namespace SkySonde_Processor.Controllers
                                 seriesSettings.AscentColor = Color.Orange;
                                 seriesSettings.SymbolSize = 10;
                                 seriesSettings.AscentDescentMode =
-                                        PlottableData.AscentDescentType.ASCENT;
+                                        DataModels.PlottableData.AscentDescentType.ASCENT;
                                 seriesSettings.UseAscentDescentLabels = false;
 
                                 PlottableData PlottableData =
@@ -666,7 +666,7 @@ namespace SkySonde_Processor.Controllers
                                 seriesSettings.AscentColor = Color.Red;
                                 seriesSettings.SymbolSize = 10;
                                 seriesSettings.AscentDescentMode =
-                                        PlottableData.AscentDescentType.ASCENT;
+                                        DataModels.PlottableData.AscentDescentType.ASCENT;
                                 seriesSettings.UseAscentDescentLabels = false;
 
                                 PlottableData PlottableData =
@@ -699,7 +699,7 @@ namespace SkySonde_Processor.Controllers
                                 seriesSettings.AscentColor = Color.Purple;
                                 seriesSettings.SymbolSize = 10;
                                 seriesSettings.AscentDescentMode =
-                                        PlottableData.AscentDescentType.ASCENT;
+                                        DataModels.PlottableData.AscentDescentType.ASCENT;
                                 seriesSettings.UseAscentDescentLabels = false;
 
                                 PlottableData PlottableData =
@@ -787,7 +787,7 @@ namespace SkySonde_Processor.Controllers
                                                         mlsProfile,
                                             ozonesondeData.MLSNRTDataSet.MLSAltitudeIndex);
                                     seriesSettings.AscentDescentMode =
-                                            PlottableData.AscentDescentType.ASCENT;
+                                            DataModels.PlottableData.AscentDescentType.ASCENT;
                                     seriesSettings.UseAscentDescentLabels = false;
                                     // Random.Next excludes its upper bound, so each channel lies
                                     // between 50 and 255. Equal red and blue give purple shades
@@ -850,7 +850,7 @@ namespace SkySonde_Processor.Controllers
                                             ozonesondeData.MLSDataSet.MLSAltitudeIndex);
                                     seriesSettings.UseAscentDescentLabels = false;
                                     seriesSettings.AscentDescentMode =
-                                            PlottableData.AscentDescentType.ASCENT;
+                                            DataModels.PlottableData.AscentDescentType.ASCENT;
                                     seriesSettings.AscentColor = Color.FromArgb(random.Next(50, 256), 0, 0);
                                     Array values = Enum.GetValues(typeof(SymbolType));
                                     SymbolType rndSymbol =
@@ -977,7 +977,7 @@ namespace SkySonde_Processor.Controllers
                                                         mlsProfile,
                                             ozonesondeData.MLSNRTDataSet.MLSAltitudeIndex);
                                     seriesSettings.AscentDescentMode =
-                                            PlottableData.AscentDescentType.ASCENT;
+                                            DataModels.PlottableData.AscentDescentType.ASCENT;
                                     seriesSettings.UseAscentDescentLabels = false;
                                     int randNum = random.Next(50, 256);
                                     seriesSettings.AscentColor = Color.FromArgb(
@@ -1033,7 +1033,7 @@ namespace SkySonde_Processor.Controllers
                                             ozonesondeData.MLSDataSet.MLSAltitudeIndex);
                                     seriesSettings.UseAscentDescentLabels = false;
                                     seriesSettings.AscentDescentMode =
-                                            PlottableData.AscentDescentType.ASCENT;
+                                            DataModels.PlottableData.AscentDescentType.ASCENT;
                                     seriesSettings.AscentColor = Color.FromArgb(random.Next(50, 256), 0, 0);
                                     Array values = Enum.GetValues(typeof(SymbolType));
                                     SymbolType rndSymbol =
@@ -1105,7 +1105,7 @@ namespace SkySonde_Processor.Controllers
                                     radiosondeData.AltitudeIndex);
                             seriesSettings.BadDataVisible = false;
                             seriesSettings.AscentDescentMode =
-                                    PlottableData.AscentDescentType.ASCENT;
+                                    DataModels.PlottableData.AscentDescentType.ASCENT;
 
                             PlottableData PlottableData =
                                     new PlottableData(seriesSettings);
