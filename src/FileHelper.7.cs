@@ -15,7 +15,7 @@ namespace SkySonde_Processor
         /// rows of -99999. It throws for radiosonde-only data. Progress is reported only once, as
         /// 100, after the file is closed.
         /// </summary>
-        public static void Write_LORVAVEX_DCOTSS_ICARTT(string filename, RadiosondeData radiosondeData, OzonesondeData ozonesondeData, HygrometerData hygrometerData, AbstractController.SetProgressDelegate setProgress)
+        public static void Write_NASA_DCOTSS_ICARTT(string filename, RadiosondeData radiosondeData, OzonesondeData ozonesondeData, HygrometerData hygrometerData, AbstractController.SetProgressDelegate setProgress)
         {
             try
             {

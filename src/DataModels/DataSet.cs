@@ -72,6 +72,12 @@ namespace SkySonde_Processor.DataModels
             return DataRows[0].Size() - 1;
         }
 
+        //adds a column with no flag type, one that no flag masks
+        public int AddColumn(double initialValue, string fieldName, string fieldUnits)
+        {
+            return AddColumn(initialValue, fieldName, fieldUnits, DataRow.FlagType.NONE);
+        }
+
         //adds a column of the given data, same as above
         public int AddColumn(double[] columnValues, string fieldName, string fieldUnits, DataRow.FlagType fieldFlagType)
         {
@@ -154,6 +160,12 @@ namespace SkySonde_Processor.DataModels
             return columnValues;
         }
 
+        //same as above with the flags applied, as the row indexer reads values
+        public List<double> GetColumnData(int columnIndex, int startRowIndex, int stopRowIndex)
+        {
+            return GetColumnData(columnIndex, startRowIndex, stopRowIndex, true);
+        }
+
         public IEnumerator<DataRow> GetEnumerator()
         {
             // Enumerates the live list, so adding rows during a foreach throws.
@@ -181,6 +193,12 @@ namespace SkySonde_Processor.DataModels
                 FileInfo thisFile = new FileInfo(Filename);
                 return thisFile.Directory.ToString();
             }
+        }
+
+        //checks every row of a dataset column for data (the slower, exact check below)
+        public bool CheckIfColumnHasData(int columnIndex)
+        {
+            return CheckIfColumnHasData(columnIndex, false);
         }
 
         //quickly checks a dataset for columns with no/empty data

@@ -174,6 +174,11 @@ namespace SkySonde_Processor.DataModels
             }
         }
 
+        public double DoubleValueOf(string[] searchArray)
+        {
+            return DoubleValueOf(searchArray, true);
+        }
+
         public double DoubleValueOf(string searchStr)
         {
             return DoubleValueOf(new string[] { searchStr }, true);
