@@ -111,7 +111,7 @@ namespace SkySonde_Processor.Controllers
             DataLoader dLoader = new DataLoader(filename, descFileName, dataLoaderOptions, setProgress);
             if (dLoader.Data.DescriptionDict!=null)
             { 			
-                    string strInstrumentType = dLoader.Data.DescriptionDict.ValueOf(DescriptionNames.InstrumentTypeStrings).Trim().ToLower();
+                    string strInstrumentType = dLoader.Data.DescriptionDict.ValueOf(DescriptionNames.InstrumentTypeStrings, false).Trim().ToLower();
                     // This strips the COBALD suffix so that "radiosonde and cobald" still matches
                     // a case below. Backscatter is detected separately, from the header column
                     // further down.
@@ -145,13 +145,13 @@ namespace SkySonde_Processor.Controllers
                     { 
                         // The attached flags are read only when the instrument type is blank. A
                         // non-blank type never reaches this branch.
-                        string hyggaStr = dLoader.Data.DescriptionDict.ValueOf(HygrometerDescriptionNames.HygrometerAttachedStrings);
+                        string hyggaStr = dLoader.Data.DescriptionDict.ValueOf(HygrometerDescriptionNames.HygrometerAttachedStrings, false);
                         bool hyggaBool = true;
                         // Only the text "false", in any case, clears a flag. Any other value
                         // counts as attached, so if both flags read something other than "false"
                         // the result is OZONESONDE_AND_HYGROMETER.
                         if (hyggaStr.ToLower() == "false") hyggaBool = false;
-                        string ozStr = dLoader.Data.DescriptionDict.ValueOf(OzonesondeDescriptionNames.OzonesondeAttachedStrings);
+                        string ozStr = dLoader.Data.DescriptionDict.ValueOf(OzonesondeDescriptionNames.OzonesondeAttachedStrings, false);
                         bool ozBool = true;
                         if (ozStr.ToLower() == "false") ozBool = false;
                         if (ozBool && !hyggaBool) sType = ControllerFactory.SoundingType.OZONESONDE;
@@ -191,7 +191,7 @@ namespace SkySonde_Processor.Controllers
             bool bh = false;
             // A red backscatter header column adds a COBALD controller to every radiosonde-based
             // sounding. RS92, lab and LEV/L100 files ignore it.
-            int bi = dLoader.Data.HeaderDict.IndexOf(CobaldHeaderNames.CobaldRedBackscatterStrings);
+            int bi = dLoader.Data.HeaderDict.IndexOf(CobaldHeaderNames.CobaldRedBackscatterStrings, false);
             if (bi >= 0) bh = true;
 
 			// This is reached when no description dictionary was loaded and the extension matched

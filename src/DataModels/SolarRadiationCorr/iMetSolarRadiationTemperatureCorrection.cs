@@ -180,7 +180,7 @@ namespace SkySonde_Processor.DataModels.SolarRadiationCorr
         {
             // get current binary directory
             string codeBase = Assembly.GetExecutingAssembly().CodeBase;
-            string binaryDirectory = Path.GetDirectoryName(codeBase.Remove(0, 8));
+            string binaryDirectory = Path.GetDirectoryName(new Uri(codeBase).LocalPath);
             // this is needed for the ScientificDataSet since I couldn't figure out how
             // to use an absolute path
             Environment.CurrentDirectory = binaryDirectory;

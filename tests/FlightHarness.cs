@@ -1,0 +1,63 @@
+using System;
+using System.IO;
+using SkySonde_Processor.Controllers;
+using SkySonde_Processor.DataModels;
+using SkySonde_Processor.Messaging;
+using Xunit;
+
+// The tests share the message handler, the settings and the working directory, so they run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace SkySonde_Processor.Tests
+{
+    /// <summary>
+    /// Loads flights the way the batch window does: the window itself is the display, a
+    /// ControllerFactory makes the controllers and messages go through MessageHandler. Output
+    /// files go to a fresh folder per test.
+    /// </summary>
+    internal static class FlightHarness
+    {
+        private static BatchProcessingForm window;
+        private static readonly ControllerFactory factory;
+
+        static FlightHarness()
+        {
+            // The window reads its data files from the working directory, as the program does.
+            Environment.CurrentDirectory = AppDomain.CurrentDomain.BaseDirectory;
+            window = new BatchProcessingForm();
+            factory = new ControllerFactory();
+        }
+
+        public static BatchProcessingForm Window { get { return window; } }
+
+        public static string Data(string relativePath)
+        {
+            return Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data", relativePath);
+        }
+
+        /// <summary> The output folder of the last CopyToNewFolder: "out" inside it, empty at first. </summary>
+        public static string OutputDir { get; private set; }
+
+        /// <summary> A copy of the named files (from data/) in a new folder; its "out" subfolder becomes the output folder. </summary>
+        public static string CopyToNewFolder(params string[] relativePaths)
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "skysonde-" + Guid.NewGuid().ToString("N"));
+            OutputDir = Path.Combine(folder, "out");
+            Directory.CreateDirectory(OutputDir);
+            foreach (string p in relativePaths)
+                File.Copy(Data(p), Path.Combine(folder, Path.GetFileName(p)));
+            Properties.Settings.Default.outputDir = OutputDir;
+            return folder;
+        }
+
+        public static AbstractController Load(string path, DataLoader.DataLoaderOptions options = DataLoader.DataLoaderOptions.NONE)
+        {
+            return factory.CreateController(path, options, window, window.SetProgress);
+        }
+
+        public static void Send(MessageCategory category, string name, object data = null)
+        {
+            MessageHandler.Instance.SendMessage(new Message(category, name, false, data));
+        }
+    }
+}
