@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using SkySonde_Processor.Controllers;
 using SkySonde_Processor.DataModels;
@@ -26,7 +27,17 @@ namespace SkySonde_Processor.Tests
             Environment.CurrentDirectory = AppDomain.CurrentDomain.BaseDirectory;
             window = new BatchProcessingForm();
             factory = new ControllerFactory();
+            // Every report still reaches the window; the tests also keep a copy.
+            AllenLib.ErrorStatusHandler.StatusErrorUpdateDelegate show = AllenLib.ErrorStatusHandler.StatusErrorUpdate_NOT_TREAD_SAFE;
+            AllenLib.ErrorStatusHandler.StatusErrorUpdate_NOT_TREAD_SAFE = (shortMessage, longMessage, box, isError) =>
+            {
+                lock (Reports) Reports.Add((isError ? "ERROR: " : "") + shortMessage);
+                show(shortMessage, longMessage, box, isError);
+            };
         }
+
+        /// <summary> The status and error reports since the last CopyToNewFolder, errors marked "ERROR: ". </summary>
+        public static readonly List<string> Reports = new List<string>();
 
         public static BatchProcessingForm Window { get { return window; } }
 
@@ -47,6 +58,7 @@ namespace SkySonde_Processor.Tests
             foreach (string p in relativePaths)
                 File.Copy(Data(p), Path.Combine(folder, Path.GetFileName(p)));
             Properties.Settings.Default.outputDir = OutputDir;
+            lock (Reports) Reports.Clear();
             return folder;
         }
 
@@ -55,9 +67,10 @@ namespace SkySonde_Processor.Tests
             return factory.CreateController(path, options, window, window.SetProgress);
         }
 
-        public static void Send(MessageCategory category, string name, object data = null)
+        /// <summary> Sends a message as the window does; plots are sent with doneWhenProcessed, as a menu would. </summary>
+        public static void Send(MessageCategory category, string name, object data = null, bool doneWhenProcessed = false)
         {
-            MessageHandler.Instance.SendMessage(new Message(category, name, false, data));
+            MessageHandler.Instance.SendMessage(new Message(category, name, doneWhenProcessed, data));
         }
     }
 }
