@@ -1,0 +1,45 @@
+using System;
+using SkySonde_Processor.DataModels;
+using SkySonde_Processor.DataModels.Names;
+using Xunit;
+
+namespace SkySonde_Processor.Tests
+{
+    public class DataModelTests
+    {
+        private static DataSet LoadOzoneFle()
+        {
+            Assert.NotNull(FlightHarness.Window); // the window's start-up reads the data files the loader needs
+            return new DataLoader(FlightHarness.Data("flights/bu1236fle.dat"), "", DataLoader.DataLoaderOptions.NONE, p => { }).Data;
+        }
+
+        [Fact]
+        public void FleHeaderGivesDescriptionsAndLongColumnNames()
+        {
+            DataSet data = LoadOzoneFle();
+            Assert.Equal("BU1236", data.DescriptionDict.ValueOf(DescriptionNames.FlightNumberStrings));
+            Assert.Equal(0.020, data.DescriptionDict.DoubleValueOf(OzonesondeDescriptionNames.BackgroundCurrentStrings), 6);
+
+            // "O3 P" in the file is stored under its long name and found by any alias.
+            int o3 = data.HeaderDict.IndexOf(OzonesondeHeaderNames.OzonePressureStrings);
+            Assert.Equal("Ozone Partial Pressure", data.HeaderDict.GetHeaderFieldName(o3));
+            Assert.Equal(-1, data.HeaderDict.IndexOf(HygrometerHeaderNames.HygrometerPressureStrings, false));
+            Assert.Throws<ArgumentException>(() => data.HeaderDict.IndexOf(HygrometerHeaderNames.HygrometerPressureStrings));
+            Assert.Throws<ArgumentException>(() => data.DescriptionDict.ValueOf(HygrometerDescriptionNames.HygrometerNumberStrings));
+        }
+
+        [Fact]
+        public void OzoneFlagHidesTheOzoneValuesOfItsRowOnly()
+        {
+            DataSet data = LoadOzoneFle();
+            int o3 = data.HeaderDict.IndexOf(OzonesondeHeaderNames.OzonePressureStrings);
+            int temperature = data.HeaderDict.IndexOf(RadiosondeHeaderNames.RadiosondeTemperatureStrings);
+
+            // Row 2 carries O3 Flag 0: its ozone reads NaN through the flag, the raw value stays.
+            Assert.True(double.IsNaN(data[2][o3]));
+            Assert.Equal(3.3, data[2][o3, false, true], 6);
+            Assert.Equal(3.4, data[1][o3], 6);
+            Assert.Equal(13.2, data[2][temperature], 6);
+        }
+    }
+}
