@@ -362,7 +362,7 @@ namespace SkySonde_Processor
                                 break;
                                 case "Hygro Lab Instrument NASA Ames":
                                 {
-                                    Message message = new Message(MessageCategory.OPTIONS_MENU, "Output NASA Ames Hygro Lab Instrument File");
+                                    Message message = new Message(MessageCategory.OPTIONS_MENU, "Output NASA Ames File");
                                     MessageHandler.Instance.SendMessage(message);
                                 }
                                 break;

@@ -96,7 +96,7 @@ namespace SkySonde_Processor.DataModels
 
 
             // separate substring of the form "flight/campaign name with Flight number" as a glob
-            string[] tmps = filename.Split(new char[] { '_', '\\' });
+            string[] tmps = filename.Split(new char[] { '_', '\\', '/' });
             // regex for SondeUnit naming convention
             Regex rx = new Regex(@"([a-zA-Z]+)(\d+)");
             // Splits on '_' and '\' only, so forward-slash paths yield one piece per file name
@@ -1160,6 +1160,8 @@ namespace SkySonde_Processor.DataModels
                         Data.DescriptionDict.AddDescriptionPair(splitter[0].Trim(), splitter[1].Trim());
                     }
                 }
+                PressureSourceType = PressureSource.RADIOSONDE_PRESSURE;
+                AltitudeSourceType = AltitudeSource.RADIOSONDE_GEOPOT_ALTITUDE;
             }
             // Every ICARTT load gets these two hygrometer description values, whatever the data
             // source.
