@@ -447,28 +447,28 @@ namespace SkySonde_Processor
                                 
                                 case "Morgan Ozone Lower Strat Average":
                                 {
-                                    Message message = new Message(MessageCategory.OPTIONS_MENU, "TEST: Output Morgan Ozone Lower Strat Average File");
+                                    Message message = new Message(MessageCategory.OPTIONS_MENU, "TEST: Output Ben Ozone Lower Strat Average File");
                                     MessageHandler.Instance.SendMessage(message);
                                 }
                                 break;
 
                                 case "Vera Ozone Strat Relative":
                                 {
-                                    Message message = new Message(MessageCategory.OPTIONS_MENU, "TEST: Output Vera Ozone Trop Relative File");
+                                    Message message = new Message(MessageCategory.OPTIONS_MENU, "TEST: Output Mara Ozone Trop Relative File");
                                     MessageHandler.Instance.SendMessage(message);
                                 }
                                 break;
 
                                 case "Vera 1km Ozone DU Slices":
                                 {
-                                    Message message = new Message(MessageCategory.OPTIONS_MENU, "TEST: Output Vera 1KM Ozone Slice File");
+                                    Message message = new Message(MessageCategory.OPTIONS_MENU, "TEST: Output Mara 1KM Ozone Slice File");
                                     MessageHandler.Instance.SendMessage(message);
                                 }
                                 break;
 
                                 case "Vera 1km Trop Relative Ozone DU Slices":
                                 {
-                                    Message message = new Message(MessageCategory.OPTIONS_MENU, "TEST: Output Vera 1KM Trop Relative Ozone Slice File");
+                                    Message message = new Message(MessageCategory.OPTIONS_MENU, "TEST: Output Mara 1KM Trop Relative Ozone Slice File");
                                     MessageHandler.Instance.SendMessage(message);
                                 }
                                 break;
