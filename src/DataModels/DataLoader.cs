@@ -80,9 +80,9 @@ namespace SkySonde_Processor.DataModels
         {
             // Class variables init
             this.filename = filename;
-            // The description path is lowercased and trimmed before use. The data path keeps its
+            // The description path is trimmed before use. The data path keeps its
             // case, and only a lowered copy is used for matching.
-            this.descriptionFilename = descriptionFilename.ToLower().Trim();
+            this.descriptionFilename = descriptionFilename.Trim();
             dataLoaderOptions = options;
             this.setProgress = setProgress;
             Data = null;
