@@ -428,19 +428,19 @@ namespace SkySonde_Processor
                                 break;
                                 case "NetCDF Vera SPARC OCTAV UTLS JETPAC Ozone":
                                 {
-                                    Message message = new Message(MessageCategory.OPTIONS_MENU, "Output NetCDF Vera SPARC OCTAV UTLS ozone file");
+                                    Message message = new Message(MessageCategory.OPTIONS_MENU, "Output NetCDF Mara SPARC OCTAV UTLS ozone file");
                                     MessageHandler.Instance.SendMessage(message);
                                 }
                                 break;
                                 case "NetCDF BEDI Ozone":
                                 {
-                                    Message message = new Message(MessageCategory.OPTIONS_MENU, "Output NetCDF ozone file for the NOAA NCEI BEDI project");
+                                    Message message = new Message(MessageCategory.OPTIONS_MENU, "Output NetCDF ozone file for the DALMELIA NCEI BEDI project");
                                     MessageHandler.Instance.SendMessage(message);
                                 }
                                 break;
                                 case "NetCDF BEDI Water Vapor":
                                 {
-                                    Message message = new Message(MessageCategory.OPTIONS_MENU, "Output NetCDF water file for the NOAA NCEI BEDI project");
+                                    Message message = new Message(MessageCategory.OPTIONS_MENU, "Output NetCDF water file for the DALMELIA NCEI BEDI project");
                                     MessageHandler.Instance.SendMessage(message);
                                 }
                                 break;
