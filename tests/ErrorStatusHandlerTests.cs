@@ -48,6 +48,7 @@ namespace SkySonde_Processor.Tests
         {
             string log = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "SkySonde_Processor.Tests.log");
             File.Delete(log);
+            var flightHarnessUpdate = AllenLib.ErrorStatusHandler.StatusErrorUpdate_NOT_TREAD_SAFE;   // given back below, so later tests still see reports
             using (StatusForm form = new StatusForm())
             {
                 form.Show();
@@ -69,6 +70,7 @@ namespace SkySonde_Processor.Tests
                 AllenLib.ErrorStatusHandler.ReportStatusErrorMessage("late");
                 Assert.Equal(2, form.Calls.Count);
             }
+            AllenLib.ErrorStatusHandler.StatusErrorUpdate_NOT_TREAD_SAFE = flightHarnessUpdate;
             string text = File.ReadAllText(log);
             Assert.Contains("GMT] Processing a.dat", text);
             Assert.Contains("GMT] Processing failed\r\ndetails", text);

@@ -93,7 +93,7 @@ namespace SkySonde_Processor.DataModels
                 //Fetch the data set
                 try
                 {
-                    string url = string.Format("https://gml.noaa.gov/aftp/data/ozwv/Dobson/dobson_to{0}.txt", closest.stationCode.ToUpper());
+                    string url = string.Format(Properties.Settings.Default.dobsonDataURL + "/dobson_to{0}.txt", closest.stationCode.ToUpper());
 
                     string dataText = AllenLib.WebDownloader.DownloadHTTPString(url, 20000);
                     setProgress(66);

@@ -153,7 +153,7 @@ namespace SkySonde_Processor.DataModels
         {
             // FROM and TO are both DDHH for the same day and hour, so only one sounding is
             // requested. Day 5 at hour 12 gives FROM=0512&TO=0512.
-            string request = string.Format("http://weather.uwyo.edu/cgi-bin/sounding?region=naconf" +
+            string request = string.Format(Properties.Settings.Default.uwyoSoundingURL + "?region=naconf" +
                     "&TYPE=TEXT%3ALIST" +
                     "&YEAR={0:d4}&MONTH={1:d2}&FROM={2:d2}{3:d2}&TO={2:d2}{3:d2}" +
                     "&STNM={4:d}&REPLOT=1", year, month, day, uwyoHour, siteID);

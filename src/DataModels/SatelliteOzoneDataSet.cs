@@ -53,7 +53,7 @@ namespace SkySonde_Processor.DataModels {
 
 			// InvariantCulture keeps '.' as the decimal separator in lat/lon whatever the user's
 			// locale is.
-			string requestURL = string.Format(CultureInfo.InvariantCulture, "http://esrl.noaa.gov/gmd/grad/neubrew/servlet/SatO3DataServlet?sat_id=" + satName
+			string requestURL = string.Format(CultureInfo.InvariantCulture, Properties.Settings.Default.satelliteOzoneURL + "?sat_id=" + satName
 						+ "&lat={0:0.00000}&lon={1:0.00000}&startdate={2:d4}-{3:d2}-{4:d2}&enddate={5:d4}-{6:d2}-{7:d2}"
 						+ "&dateformat=yyyy%2C+MM%2C+dd&alldata=N&meta=N&view=text&width=800&height=600&bgcolor=gray&points=n", latitude,
 						longitude, startDateTime.Year, startDateTime.Month, startDateTime.Day, endDateTime.Year, endDateTime.Month,
@@ -116,6 +116,7 @@ namespace SkySonde_Processor.DataModels {
 					dataRow.AddField(interpolatedOzone);
 				}
 			}
+			response.Close(); // an open response holds one of the two connections allowed per server
 			// With no data rows this is -1.
 			TurnIndex = Size() - 1; // set turn index to last row
 			// Unlike the profile set, this is called without a null check, so setProgress must be

@@ -318,5 +318,41 @@ namespace SkySonde_Processor.Properties {
                 this["windCalculationUsePercentileMean"] = value;
             }
         }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute(@"http://weather.uwyo.edu/cgi-bin/sounding")]
+        public string uwyoSoundingURL {
+            get {
+                return ((string)(this["uwyoSoundingURL"]));
+            }
+            set {
+                this["uwyoSoundingURL"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute(@"http://esrl.noaa.gov/gmd/grad/neubrew/servlet/SatO3DataServlet")]
+        public string satelliteOzoneURL {
+            get {
+                return ((string)(this["satelliteOzoneURL"]));
+            }
+            set {
+                this["satelliteOzoneURL"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute(@"https://gml.noaa.gov/aftp/data/ozwv/Dobson")]
+        public string dobsonDataURL {
+            get {
+                return ((string)(this["dobsonDataURL"]));
+            }
+            set {
+                this["dobsonDataURL"] = value;
+            }
+        }
     }
 }
