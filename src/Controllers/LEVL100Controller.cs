@@ -160,7 +160,8 @@ namespace SkySonde_Processor.Controllers
             switch (message.MessageCategoryValue)
             {
                 case Messaging.MessageCategory.PLOTS_MENU:
-                    success = PlotsMenuHandler(message.MessageName);
+                    try { success = PlotsMenuHandler(message.MessageName); }
+                    catch (Exception e) { ErrorStatusHandler.ReportError("LEV / L100 Plots Menu Error", e.ToString()); }
                     break;
                 case Messaging.MessageCategory.OPTIONS_MENU:
                     success = OptionsMenuHandler(message.MessageName);

@@ -96,7 +96,7 @@ namespace SkySonde_Processor.DataModels
 
 
             // separate substring of the form "flight/campaign name with Flight number" as a glob
-            string[] tmps = filename.Split(new char[] { '_', '\\' });
+            string[] tmps = filename.Split(new char[] { '_', '\\', '/' });
             // regex for SondeUnit naming convention
             Regex rx = new Regex(@"([a-zA-Z]+)(\d+)");
             // Splits on '_' and '\' only, so forward-slash paths yield one piece per file name
