@@ -31,83 +31,51 @@ namespace SkySonde_Processor.Tests
             FlightHarness.Load(Path.Combine(folder, Path.GetFileName(file)));
         }
 
-        /// <summary>
-        /// Ozone and hygrometer loads open "mcpeters labow ozone climatology 2011.txt", MLS2023.xml and
-        /// MLSClimatology2004_2022.xml beside the program. Where the program does not ship them yet, plain
-        /// placeholders of their layout are written for the test and removed afterwards.
-        /// </summary>
-        private static void WithRunTimeFiles(Action test)
-        {
-            var written = new List<string>();
-            void Write(string name, Func<string> text)
-            {
-                if (File.Exists(name)) return;
-                File.WriteAllText(name, text());
-                written.Add(name);
-            }
-            Write("mcpeters labow ozone climatology 2011.txt", () => string.Concat(
-                Enumerable.Range(0, 18).Select(b => "Residual SONDE/MLS  CLIMATOLOGY (1988-2010) "
-                    + (b == 8 ? "eq-10S" : b == 9 ? "eq-10N" : b < 9 ? (80 - 10 * b) + "-" + (90 - 10 * b) + "S" : (10 * b - 90) + "-" + (10 * b - 80) + "N")
-                    + "\nP Jan Feb Mar Apr May Jun Jul Aug Sep Oct Nov Dec\n"
-                    + string.Concat(Enumerable.Range(0, 32).Select(i => 0.1 * Math.Pow(1.3, i)).Select(p => p.ToString("0.000") + string.Concat(Enumerable.Repeat(" " + (0.3 * p).ToString("0.000"), 12)) + "\n")))));
-            foreach (string xml in new[] { "MLS2023.xml", "MLSClimatology2004_2022.xml" })
-                Write(xml, () => "<rows><row><Location>Boulder</Location><Pressure>100</Pressure><Mar>4</Mar></row>"
-                    + "<row><Location>Boulder</Location><Pressure>10</Pressure><Mar>5</Mar></row></rows>");
-            try { test(); }
-            finally { written.ForEach(File.Delete); }
-        }
-
         [Fact]
         public void RadiosondeOzonesondeAndMultiPlotsDrawTheirSeriesAndMarkers()
         {
-            WithRunTimeFiles(() =>
-            {
-                // 14 ascent rows to 28 km, temperature constant above 12 km: one tropopause.
-                Load("plots/bu1246fle2.dat");
+            // 14 ascent rows to 28 km, temperature constant above 12 km: one tropopause.
+            Load("plots/bu1246fle2.dat");
 
-                PlotControl plot = Plot("Radiosonde Air Temperature");
-                Assert.Equal("Radiosonde Air Temperature", plot.PlotTitle);
-                Assert.Equal("Altitude [km]", plot.YTitle);
-                Assert.Equal(14, Series(plot, "Radiosonde Temperature").GoodListAscent.Count);
-                PlottableMarker tropopause = Assert.IsType<PlottableTropopauseMarker>(Assert.Single(plot.PlottableMarkerList));
-                Assert.InRange(tropopause.MarkerLocation.Y, 11.5, 13.5);
+            PlotControl plot = Plot("Radiosonde Air Temperature");
+            Assert.Equal("Radiosonde Air Temperature", plot.PlotTitle);
+            Assert.Equal("Altitude [km]", plot.YTitle);
+            Assert.Equal(14, Series(plot, "Radiosonde Temperature").GoodListAscent.Count);
+            PlottableMarker tropopause = Assert.IsType<PlottableTropopauseMarker>(Assert.Single(plot.PlottableMarkerList));
+            Assert.InRange(tropopause.MarkerLocation.Y, 11.5, 13.5);
 
-                plot = Plot("Ozone Partial Pressure");
-                Assert.Equal("Partial Pressure [mPa]", plot.XTitle);
-                PointPairList ozone = Series(plot, "Ozone Partial Pressure").GoodListAscent;
-                Assert.Equal(14, ozone.Count);
-                Assert.Equal(14, Series(plot, "Total Column Ozone with Extrap").GoodListAscent.Count);
-                Assert.True(plot.X2AxisVisible);
-                Assert.Equal("Total Column Ozone [DU]", plot.X2Title);
-                // The extrapolation marker sits on the total ozone stop row, the top one here.
-                Assert.Equal(ozone.Last().Y, Assert.IsType<PlottableO3ExtrapMarker>(Assert.Single(plot.PlottableMarkerList)).MarkerLocation.Y);
+            plot = Plot("Ozone Partial Pressure");
+            Assert.Equal("Partial Pressure [mPa]", plot.XTitle);
+            PointPairList ozone = Series(plot, "Ozone Partial Pressure").GoodListAscent;
+            Assert.Equal(14, ozone.Count);
+            Assert.Equal(14, Series(plot, "Total Column Ozone with Extrap").GoodListAscent.Count);
+            Assert.True(plot.X2AxisVisible);
+            Assert.Equal("Total Column Ozone [DU]", plot.X2Title);
+            // The extrapolation marker sits on the total ozone stop row, the top one here.
+            Assert.Equal(ozone.Last().Y, Assert.IsType<PlottableO3ExtrapMarker>(Assert.Single(plot.PlottableMarkerList)).MarkerLocation.Y);
 
-                plot = Plot("Pressure Comparison");
-                Assert.Equal(14, Series(plot, "Radiosonde Pressure").GoodListAscent.Count);
-                Assert.Equal(14, Series(plot, "GPS Geopot Pressure").GoodListAscent.Count);
-            });
+            plot = Plot("Pressure Comparison");
+            Assert.Equal(14, Series(plot, "Radiosonde Pressure").GoodListAscent.Count);
+            Assert.Equal(14, Series(plot, "GPS Geopot Pressure").GoodListAscent.Count);
         }
 
         [Fact]
         public void HygrometerAndMultiPlotsDrawOnLogAxes()
         {
-            WithRunTimeFiles(() =>
-            {
-                // Water vapor and ozone sonde, 5 rows. The MLS tables are looked up by the flight number
-                // the loader finds in the path (a Linux one here); an earlier load's must not stand in.
-                DataLoader.flightNumber = null;
-                Load("plots/bu1245fle2.dat");
+            // Water vapor and ozone sonde, 5 rows. The MLS tables are looked up by the flight number
+            // the loader finds in the path (a Linux one here); an earlier load's must not stand in.
+            DataLoader.flightNumber = null;
+            Load("plots/bu1245fle2.dat");
 
-                PlotControl plot = Plot("Water Vapor Mixing Ratio (Log)");
-                Assert.Equal(AxisType.Log, plot.XType);
-                Assert.Equal(5, Series(plot, "Water Vapor Mixing Ratio").GoodListAscent.Count);
-                Assert.Equal(5, Series(plot, "Total Column Water").GoodListAscent.Count);
-                Assert.Equal("Total Column Water [mm]", plot.X2Title);
+            PlotControl plot = Plot("Water Vapor Mixing Ratio (Log)");
+            Assert.Equal(AxisType.Log, plot.XType);
+            Assert.Equal(5, Series(plot, "Water Vapor Mixing Ratio").GoodListAscent.Count);
+            Assert.Equal(5, Series(plot, "Total Column Water").GoodListAscent.Count);
+            Assert.Equal("Total Column Water [mm]", plot.X2Title);
 
-                plot = Plot("O3MR vs Hygrometer WVMR");
-                Assert.Equal(AxisType.Log, plot.YType);
-                Assert.Equal(5, Series(plot, "O3MR vs Hygrometer WVMR").GoodListAscent.Count);
-            });
+            plot = Plot("O3MR vs Hygrometer WVMR");
+            Assert.Equal(AxisType.Log, plot.YType);
+            Assert.Equal(5, Series(plot, "O3MR vs Hygrometer WVMR").GoodListAscent.Count);
         }
 
         [Fact]
