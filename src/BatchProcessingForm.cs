@@ -598,7 +598,7 @@ namespace SkySonde_Processor
                 // range-checked.
                 if( Double.TryParse(this.ozonesonde6ASondeTypeCorrectionTextBox.Text, out test))
                 {
-                    if( test < 0 || test > 50 ) throw new Exception("6A sonde correction percentage out of range");
+                    if( test < 0 || test > 50 ) { AllenLib.ErrorStatusHandler.ReportError("6A sonde correction percentage out of range"); splitContainer1.Enabled = true; cancelButton.Enabled = false; return; }
                     threadData.ozonesonde6ASondeTypeCorrection = test;
                 }
 
@@ -622,6 +622,7 @@ namespace SkySonde_Processor
                 }
 
                 threadData.downloadMLSForFLE2 = downloadMLSForFLE2CheckBox.Checked;
+                threadData.outputAllStandardFiles = outputAllStandardFilesCheckBox.Checked;
 
                 // The worker gets its own copy of the items and never reads the list box. The list
                 // box is Sorted, so the order is by each item's text.
@@ -943,7 +944,7 @@ namespace SkySonde_Processor
             if (isError)
                 progressResultsRichTextBox.SelectionBackColor = System.Drawing.Color.Red;
             
-            progressResultsRichTextBox.AppendText(shortMessage);
+            progressResultsRichTextBox.AppendText(shortMessage + "\n");
             
             // The caret moves to the end and the box scrolls to it, keeping the newest line
             // visible.
