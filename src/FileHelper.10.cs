@@ -327,7 +327,7 @@ namespace SkySonde_Processor
             string justFilename = new FileInfo(originalLoadedFilename).Name;
             mlsFile.WriteLine("original file source, {0}", justFilename);
             mlsFile.WriteLine("ozonesonde number, {0}", ozonesondeData.OzonesondeNumber);
-            mlsFile.WriteLine("total column ozone SBUV [DU], {0:0.00}", ozonesondeData.TotalColumnOzoneSBUVIndex);
+            mlsFile.WriteLine("total column ozone SBUV [DU], {0:0.00}", ozonesondeData.TotalColumnOzoneWithSBUV);
             mlsFile.WriteLine("mls latitude window [+/- deg], {0:0.00}", Properties.Settings.Default.mlsCoincidenceDegLat);
             mlsFile.WriteLine("mls longitude window [+/- deg], {0:0.00}", Properties.Settings.Default.mlsCoincidenceDegLon);
             mlsFile.WriteLine("mls time window [+/- hours], {0:0.00}", Properties.Settings.Default.mlsCoincidenceHours);

@@ -63,7 +63,7 @@ namespace SkySonde_Processor
                 {
                     // This lookup only serves as a connectivity probe and its result is discarded.
                     // If it fails, the map switches to cached tiles so it can still draw offline.
-                    IPHostEntry ipHostEntry = Dns.GetHostEntry("www.google.com");
+                    IPHostEntry ipHostEntry = Dns.GetHostEntry(Properties.Settings.Default.mapConnectionTestHost);
                 }
                 catch
                 {
@@ -199,12 +199,12 @@ namespace SkySonde_Processor
 
 		private void zoomOutButton_Click(object sender, EventArgs e)
 		{
-
+			gMapControl1.Zoom -= 1;
 		}
 
 		private void zoomInButton_Click(object sender, EventArgs e)
 		{
-
+			gMapControl1.Zoom += 1;
 		}
 
 		/// <summary>

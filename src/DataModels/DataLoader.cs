@@ -96,11 +96,11 @@ namespace SkySonde_Processor.DataModels
 
 
             // separate substring of the form "flight/campaign name with Flight number" as a glob
-            string[] tmps = filename.Split(new char[] { '_', '\\' });
+            string[] tmps = filename.Split(new char[] { '_', '\\', '/' });
             // regex for SondeUnit naming convention
             Regex rx = new Regex(@"([a-zA-Z]+)(\d+)");
-            // Splits on '_' and '\' only, so forward-slash paths yield one piece per file name
-            // part. A segment whose leading letters are a known launch site key is taken as the
+            // Splits on '_' and on both path separators, '\' and '/', giving one piece per file
+            // name part. A segment whose leading letters are a known launch site key is taken as the
             // flight number. Example: "abc123" gives the key "abc". The last matching segment
             // wins.
             foreach(var mem in tmps)

@@ -49,6 +49,18 @@ namespace SkySonde_Processor.Properties {
         
         [global::System.Configuration.UserScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute(@"www.google.com")]
+        public string mapConnectionTestHost {
+            get {
+                return ((string)(this["mapConnectionTestHost"]));
+            }
+            set {
+                this["mapConnectionTestHost"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.Configuration.DefaultSettingValueAttribute(@"24")]
         public double mlsCoincidenceHours {
             get {
