@@ -759,7 +759,8 @@ namespace SkySonde_Processor
 
         private void browseFoldersButton_Click(object sender, EventArgs e)
         {
-            int folderRecursiveDepth = (int)this.folderRecursiveDepthNumericUpDown.Value;
+            // The depth as shown: under Mono the box can show a typed depth that never reached Value.
+            int folderRecursiveDepth = int.TryParse(this.folderRecursiveDepthNumericUpDown.Text, out int shownDepth) ? shownDepth : (int)this.folderRecursiveDepthNumericUpDown.Value;
             
             
             string fileType = fileTypeComboBox.Text;
@@ -805,7 +806,7 @@ namespace SkySonde_Processor
 
         private void specifyInputFolderButton_Click(object sender, EventArgs e)
         {
-            int folderRecursiveDepth = (int)this.folderRecursiveDepthNumericUpDown.Value;
+            int folderRecursiveDepth = int.TryParse(this.folderRecursiveDepthNumericUpDown.Text, out int shownDepth) ? shownDepth : (int)this.folderRecursiveDepthNumericUpDown.Value;
             
             
             string fileType = fileTypeComboBox.Text;

@@ -74,7 +74,7 @@ partial class ManipDialog
         this.startRowNumericUpDown.Name = "startRowNumericUpDown";
         this.startRowNumericUpDown.Size = new System.Drawing.Size(80, 20);
         this.startRowNumericUpDown.TabIndex = 3;
-        this.startRowNumericUpDown.ValueChanged += new System.EventHandler(this.rowNumericUpDown_ValueChanged);
+        this.startRowNumericUpDown.TextChanged += new System.EventHandler(this.rowNumericUpDown_TextChanged);
         // 
         // startRowLabel
         // 
@@ -97,7 +97,7 @@ partial class ManipDialog
         this.stopRowNumericUpDown.Name = "stopRowNumericUpDown";
         this.stopRowNumericUpDown.Size = new System.Drawing.Size(80, 20);
         this.stopRowNumericUpDown.TabIndex = 6;
-        this.stopRowNumericUpDown.ValueChanged += new System.EventHandler(this.rowNumericUpDown_ValueChanged);
+        this.stopRowNumericUpDown.TextChanged += new System.EventHandler(this.rowNumericUpDown_TextChanged);
         // 
         // stopRowLabel
         // 

@@ -91,8 +91,20 @@ public partial class ManipDialog : Form
     /// </summary>
     private void UpdateRowLabels()
     {
-        startRowLabel.Text = RowDescription((int)startRowNumericUpDown.Value);
-        stopRowLabel.Text = RowDescription((int)stopRowNumericUpDown.Value);
+        startRowLabel.Text = RowDescription(RowNumber(startRowNumericUpDown));
+        stopRowLabel.Text = RowDescription(RowNumber(stopRowNumericUpDown));
+    }
+
+    /// <summary>
+    /// The row number as shown in the box, kept inside the data set. Under Mono a typed number
+    /// can stay in the box without ever reaching Value, so the text is read.
+    /// </summary>
+    private int RowNumber(NumericUpDown box)
+    {
+        int row;
+        if (!int.TryParse(box.Text, NumberStyles.Integer, CultureInfo.InvariantCulture, out row))
+            row = (int)box.Value;
+        return Math.Max(0, Math.Min(dataSet.Count - 1, row));
     }
 
     private string RowDescription(int rowIndex)
@@ -102,7 +114,7 @@ public partial class ManipDialog : Form
             row.GetValue(elapsedMinutesIndex, false, false), row.GetValue(altitudeIndex, false, false), row.GetValue(pressureIndex, false, false));
     }
 
-    private void rowNumericUpDown_ValueChanged(object sender, EventArgs e)
+    private void rowNumericUpDown_TextChanged(object sender, EventArgs e)
     {
         UpdateRowLabels();
     }
@@ -132,8 +144,8 @@ public partial class ManipDialog : Form
             return;
         }
 
-        int startRow = (int)Math.Min(startRowNumericUpDown.Value, stopRowNumericUpDown.Value);
-        int stopRow = (int)Math.Max(startRowNumericUpDown.Value, stopRowNumericUpDown.Value);
+        int startRow = Math.Min(RowNumber(startRowNumericUpDown), RowNumber(stopRowNumericUpDown));
+        int stopRow = Math.Max(RowNumber(startRowNumericUpDown), RowNumber(stopRowNumericUpDown));
 
         for (int i = startRow; i <= stopRow; i++)
         {

@@ -1,3 +1,4 @@
+using System;
 using System.Windows.Forms;
 
 namespace SkySonde_Processor
@@ -14,22 +15,23 @@ namespace SkySonde_Processor
         }
 
         /// <summary>
-        /// Puts the given notes into the editor.
+        /// Puts the given notes into the editor, one line per U+001F separator (the single-line
+        /// form the loaders store and the fle2 header needs).
         /// </summary>
         public void LoadNotes(string notes)
         {
-            notesTextBox.Text = notes;
+            notesTextBox.Text = notes.Replace("\u001F", Environment.NewLine);
             // Without a set caret the box would open with all text selected, and typing would
             // replace the notes.
             notesTextBox.Select(0, 0);
         }
 
         /// <summary>
-        /// Returns the notes as edited.
+        /// Returns the notes as edited, on one line: line breaks become U+001F.
         /// </summary>
         public string GetNotes()
         {
-            return notesTextBox.Text;
+            return string.Join("\u001F", notesTextBox.Lines);
         }
     }
 }
