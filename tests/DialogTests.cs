@@ -455,6 +455,9 @@ namespace SkySonde_Processor.Tests
         {
             string folder = FlightHarness.CopyToNewFolder("dialogs/bu1261_hygro_control_output.csv", "dialogs/bu1261_flow_meter_output.csv");
             FlightHarness.Load(Path.Combine(folder, "bu1261_hygro_control_output.csv"));
+            // Mono's file dialog opens on the folder it last used, else on the desktop, and stops on a
+            // message box when that folder is missing (a fresh machine has no desktop folder).
+            Directory.CreateDirectory(Environment.GetFolderPath(Environment.SpecialFolder.Desktop));
             AnswerFileDialog(Path.Combine(folder, "bu1261_flow_meter_output.csv"));
             FlightHarness.Send(MessageCategory.OPTIONS_MENU, "Load Flow Rate Data");
             FlightHarness.Send(MessageCategory.OPTIONS_MENU, "Output Edited Lab Instrument CSV File");
