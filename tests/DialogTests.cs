@@ -110,11 +110,6 @@ namespace SkySonde_Processor.Tests
             }
         }
 
-        private static void LoadCopy(string flight)
-        {
-            FlightHarness.Load(Path.Combine(FlightHarness.CopyToNewFolder(flight), Path.GetFileName(flight)));
-        }
-
         private static string OutputFle2(string name)
         {
             FlightHarness.Send(MessageCategory.OPTIONS_MENU, "Output fle2.dat file");
@@ -278,7 +273,7 @@ namespace SkySonde_Processor.Tests
                 Properties.Settings saved = new Properties.Settings();
                 Assert.Equal("Test Org", saved.organizationName);
 
-                LoadCopy("flights/bu1234fle2.dat");
+                FlightHarness.LoadCopy("flights/bu1234fle2.dat");
                 Answer<SkySondeSettingsDialog>(d => { Get<CheckBox>(d, "bypassWindCalculationsCheckBox").Checked = true; Press(d, "okButton"); });
                 // Own copy of the reports: the harness's stops once ErrorStatusHandler.Close has run.
                 List<string> reports = new List<string>();
@@ -296,7 +291,7 @@ namespace SkySonde_Processor.Tests
         [Fact]
         public void PressureSourceChangeMovesThePressureColumn()
         {
-            LoadCopy("flights/bu1234fle2.dat");
+            FlightHarness.LoadCopy("flights/bu1234fle2.dat");
             Answer<SelectPressureAltitudeSourceDialog>(d => { Get<ComboBox>(d, "pressureSourceComboBox").SelectedItem = "GPS Geopot Pressure"; Press(d, "okButton"); });
             FlightHarness.Send(MessageCategory.OPTIONS_MENU, "Change Pressure/Altitude Source");
             string fle2 = OutputFle2("bu1234fle2.dat");
@@ -309,7 +304,7 @@ namespace SkySonde_Processor.Tests
         [Fact]
         public void ManipulationChangesTheChosenRows()
         {
-            LoadCopy("flights/bu1234fle2.dat");
+            FlightHarness.LoadCopy("flights/bu1234fle2.dat");
             Answer<ManipDialog>(d =>
             {
                 ComboBox field = Get<ComboBox>(d, "fieldComboBox");
@@ -331,7 +326,7 @@ namespace SkySonde_Processor.Tests
         [Fact]
         public void NotesLandInTheFlightNotes()
         {
-            LoadCopy("flights/bu1234fle2.dat");
+            FlightHarness.LoadCopy("flights/bu1234fle2.dat");
             Answer<NotesEditor>(d => { Get<TextBox>(d, "notesTextBox").Text = "Line one" + Environment.NewLine + "Line two"; Press(d, "okButton"); });
             FlightHarness.Send(MessageCategory.OPTIONS_MENU, "View flight notes");
             Assert.Contains(File.ReadAllLines(OutputFle2("bu1234fle2.dat")), l => l.Trim() == "Notes about the flight = Line one\u001FLine two");
@@ -340,7 +335,7 @@ namespace SkySonde_Processor.Tests
         [Fact]
         public void DataSetViewerShowsEveryRow()
         {
-            LoadCopy("flights/bu1234fle2.dat");
+            FlightHarness.LoadCopy("flights/bu1234fle2.dat");
             string[] shown = null;
             Answer<DataSetViewer>(d =>
             {
@@ -356,7 +351,7 @@ namespace SkySonde_Processor.Tests
         [Fact]
         public void LaunchInfoChangeRecalculates()
         {
-            LoadCopy("flights/bu1234fle2.dat");
+            FlightHarness.LoadCopy("flights/bu1234fle2.dat");
             Answer<SurfaceLaunchInfo>(d => { Get<NumericUpDown>(d, "surfacePressureNumericUpDown").Value = 840; Press(d, "okButton"); });
             FlightHarness.Send(MessageCategory.OPTIONS_MENU, "Adjust Surface/Launch Information");
             string fle2 = OutputFle2("bu1234fle2.dat");
@@ -368,7 +363,7 @@ namespace SkySonde_Processor.Tests
         [Fact]
         public void OzoneDialogsRecalculateTheOzone()
         {
-            LoadCopy("flights/bu1236fle.dat");
+            FlightHarness.LoadCopy("flights/bu1236fle.dat");
             string before = Column(OutputFle2("bu1236fle2.dat"), "O3 Mr")[0];
             Answer<SelectPumpEffCorrDialog>(d =>
             {
@@ -390,7 +385,7 @@ namespace SkySonde_Processor.Tests
         [Fact]
         public void WaveLaminaeDialogComputesOnItsGrid()
         {
-            LoadCopy("flights/bu1236fle.dat");
+            FlightHarness.LoadCopy("flights/bu1236fle.dat");
             FlightHarness.Send(MessageCategory.OPTIONS_MENU, "Ozone laminae gravity/rossby wave analysis");
             WaveLaminaeIdentificationDialog dialog = Application.OpenForms.OfType<WaveLaminaeIdentificationDialog>().Single();
             try
@@ -409,7 +404,7 @@ namespace SkySonde_Processor.Tests
         [Fact]
         public void LiquidIceTransitionSetsTheCondensate()
         {
-            LoadCopy("hygro/bu1250fle2.dat");
+            FlightHarness.LoadCopy("hygro/bu1250fle2.dat");
             string before = Column(OutputFle2("bu1250fle2.dat"), "H2O Mr")[0];
             Answer<HygrometerLiquidIceDialog>(d =>
             {

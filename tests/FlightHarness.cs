@@ -62,6 +62,12 @@ namespace SkySonde_Processor.Tests
             return folder;
         }
 
+        /// <summary> Copies the flight (from data/) to a new folder, as CopyToNewFolder does, and loads the copy. </summary>
+        public static AbstractController LoadCopy(string relativePath)
+        {
+            return Load(Path.Combine(CopyToNewFolder(relativePath), Path.GetFileName(relativePath)));
+        }
+
         public static AbstractController Load(string path, DataLoader.DataLoaderOptions options = DataLoader.DataLoaderOptions.NONE)
         {
             return factory.CreateController(path, options, window, window.SetProgress);

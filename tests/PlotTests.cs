@@ -25,17 +25,11 @@ namespace SkySonde_Processor.Tests
             return plot.PlottableDataList.Single(d => d.Settings.Name == name);
         }
 
-        private static void Load(string file)
-        {
-            string folder = FlightHarness.CopyToNewFolder(file);
-            FlightHarness.Load(Path.Combine(folder, Path.GetFileName(file)));
-        }
-
         [Fact]
         public void RadiosondeOzonesondeAndMultiPlotsDrawTheirSeriesAndMarkers()
         {
             // 14 ascent rows to 28 km, temperature constant above 12 km: one tropopause.
-            Load("plots/bu1246fle2.dat");
+            FlightHarness.LoadCopy("plots/bu1246fle2.dat");
 
             PlotControl plot = Plot("Radiosonde Air Temperature");
             Assert.Equal("Radiosonde Air Temperature", plot.PlotTitle);
@@ -65,7 +59,7 @@ namespace SkySonde_Processor.Tests
             // Water vapor and ozone sonde, 5 rows. The MLS tables are looked up by the flight number
             // the loader finds in the path (a Linux one here); an earlier load's must not stand in.
             DataLoader.flightNumber = null;
-            Load("plots/bu1245fle2.dat");
+            FlightHarness.LoadCopy("plots/bu1245fle2.dat");
 
             PlotControl plot = Plot("Water Vapor Mixing Ratio (Log)");
             Assert.Equal(AxisType.Log, plot.XType);
@@ -81,20 +75,20 @@ namespace SkySonde_Processor.Tests
         [Fact]
         public void CobaldLabInstrumentAndRS92PlotsDrawTheirSeries()
         {
-            Load("flights/bu1243fle2.dat");
+            FlightHarness.LoadCopy("flights/bu1243fle2.dat");
             PlotControl plot = Plot("COBALD Backscatter Signal (log)");
             Assert.Equal(AxisType.Log, plot.XType);
             Assert.Equal(5, Series(plot, "COBALD Red Backscatter Signal").GoodListAscent.Count);
             Assert.Equal(5, Series(plot, "COBALD Blue Backscatter Signal").GoodListAscent.Count);
 
             // Two rows; the second has no mixing ratio.
-            Load("flights/aquavit_bu1241.nas");
+            FlightHarness.LoadCopy("flights/aquavit_bu1241.nas");
             plot = Plot("Hyg Lab Water Vapor Mixing Ratio (Log)");
             Assert.Equal(AxisType.Log, plot.YType);
             Assert.Equal(1, Series(plot, "Water Vapor Mixing Ratio").GoodListAscent.Count);
 
             // 11 rows up to the turn, 3 after it.
-            Load("nc/bu1244.nc");
+            FlightHarness.LoadCopy("nc/bu1244.nc");
             plot = Plot(MessageNames.PLOT_RS92_TEMPERATURE);
             Assert.Equal("RS-92 Temperature", plot.PlotTitle);
             Assert.Equal(11, Series(plot, "Temperature").GoodListAscent.Count);
@@ -105,7 +99,7 @@ namespace SkySonde_Processor.Tests
         public void LevPlotWhoseDataIsMissingIsReportedAndTheNextPlotDraws()
         {
             // Three levels, no ozone mixing ratio, no hygrometer, no MLS download started.
-            Load("flights/bu1238.lev");
+            FlightHarness.LoadCopy("flights/bu1238.lev");
             Plot("LEV Ozone Mixing Ratio");
             Plot("MLS WVMR (Strat, Linear) Satellite/LEV Comparison");
             Assert.Equal(2, FlightHarness.Reports.Count(r => r == "ERROR: LEV / L100 Plots Menu Error"));
