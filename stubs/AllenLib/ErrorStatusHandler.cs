@@ -28,6 +28,7 @@ namespace AllenLib
         public static void InitializeLogging(string applicationName, StatusStrip statusStrip)
         {
             string folder = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create);
+            Directory.CreateDirectory(folder);
             lock (logLock)
             {
                 if (logWriter != null) logWriter.Close();
