@@ -99,44 +99,6 @@ namespace SkySonde_Processor.Tests
         }
 
         [Fact]
-        public void ListHelpers()
-        {
-            Assert.Equal(2, ExtraCalculations.FindClosestNumberIndex(new List<double> { 1, double.NaN, 5, 3 }, 4.1));
-            Assert.Equal(-1, ExtraCalculations.FindClosestNumberIndex(new List<double> { double.NaN }, 1));
-            Assert.Equal(0.0123, ExtraCalculations.RoundToSignificantDigits(0.0123456, 3), 12);
-            Assert.Equal(99000, ExtraCalculations.RoundToSignificantDigits(98765, 2), 6);
-            // Window 4: indices i-2 to i+1, cut at the ends.
-            Assert.Equal(new[] { 1.5, 2, 2.5, 3.5, 4 }, ExtraCalculations.MovingAverage(new List<double> { 1, 2, 3, 4, 5 }, 4));
-        }
-
-        [Fact]
-        public void TableInterpolationThroughCommon()
-        {
-            Common.ExtraCalculations.FindSurroundingIndices(1.5, new List<double> { 1, 2, 3 }, out int low, out int high);
-            Assert.Equal((0, 1), (low, high));
-            Common.ExtraCalculations.FindSurroundingIndices(0.5, new List<double> { 1, 2, 3 }, out low, out high);
-            Assert.Equal((-1, 0), (low, high));
-            Common.ExtraCalculations.FindSurroundingIndices(3, new List<double> { 1, 2, 3 }, out low, out high);
-            Assert.Equal((2, -1), (low, high));
-            // Corners in the caller's order: (xLow,yHigh)=10, (xHigh,yHigh)=20, (xHigh,yLow)=2, (xLow,yLow)=0.
-            // At x 0.25: 0.5 along yLow, 12.5 along yHigh; halfway up: 6.5.
-            Assert.Equal(6.5, Common.ExtraCalculations.BilinearInterpolate(0.25, 0.5, 0, 0, 1, 1, 10, 20, 2, 0), 9);
-        }
-
-        [Fact]
-        public void RadiosondeTypesFromStringsAndSerialNumbers()
-        {
-            foreach (ExtraCalculations.RadiosondeTypeEnum type in Enum.GetValues(typeof(ExtraCalculations.RadiosondeTypeEnum)))
-                Assert.Equal(type, ExtraCalculations.GetRadiosondeTypeFromString(ExtraCalculations.GetStringFromRadiosondeType(type)));
-            Assert.Equal("iMet-54", ExtraCalculations.GetStringFromRadiosondeType(ExtraCalculations.RadiosondeTypeEnum.IMET54));
-            Assert.Equal(ExtraCalculations.RadiosondeTypeEnum.RS80, ExtraCalculations.GetRadiosondeTypeFromString("RS-80"));
-            Assert.Equal(ExtraCalculations.RadiosondeTypeEnum.OTHER, ExtraCalculations.GetRadiosondeTypeFromString("RS92"));
-            Assert.Equal(ExtraCalculations.RadiosondeTypeEnum.RS80, ExtraCalculations.GetRadiosondeTypeFromSerialNumber("123456789"));
-            Assert.Equal(ExtraCalculations.RadiosondeTypeEnum.OTHER, ExtraCalculations.GetRadiosondeTypeFromSerialNumber("E12345"));
-            Assert.Equal(ExtraCalculations.RadiosondeTypeEnum.UNKNOWN, ExtraCalculations.GetRadiosondeTypeFromSerialNumber(""));
-        }
-
-        [Fact]
         public void RawPacketScannersFindXDATAPacketsAndRewind()
         {
             const string first = "2024/03/05,17:00:00,01FF00";

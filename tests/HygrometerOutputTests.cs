@@ -7,8 +7,8 @@ using Xunit;
 namespace SkySonde_Processor.Tests
 {
     /// <summary>
-    /// Hygrometer ("Water Vapor Sonde") and ozone + hygrometer flights through the outputs the
-    /// batch window sends; each reads back the written file's header and a data value.
+    /// An ozone + hygrometer flight through the FLE2 output the batch window sends; reads back the
+    /// written file's header and a data value. The hygrometer flight's outputs are in BatchWindowTests.
     /// </summary>
     public class HygrometerOutputTests
     {
@@ -41,38 +41,6 @@ namespace SkySonde_Processor.Tests
             Assert.Equal("-2.000", first[Array.IndexOf(columns, "TFp Hyg")]);
             Assert.Equal("6240", first[Array.IndexOf(columns, "H2O Mr")]);
             Assert.Equal("3.5012", first[Array.IndexOf(columns, "O3 P")]);
-        }
-
-        [Fact]
-        public void WaterVaporNdaccAmes()
-        {
-            Assert.Equal(new[] { "BU1250_20240305.txt" }, LoadAndSend("bu1250fle2.dat", "Output Water Vapor NDACC Ames file"));
-            string[] ames = Read("BU1250_20240305.txt");
-            Assert.StartsWith("DOE J.              WVSONDE     BOULDER     WATERVAPOR  05-MAR-2024 17:00:00", ames[0]);
-            Assert.Contains("Hygrometer number : 0001", ames);
-            // Launch row: 835 hPa, 288.15 K; frost point 271.15 K, RH over water 30.4 %, 6240 ppmv.
-            Assert.Contains(ames, l => l.StartsWith("0.0  835.00  1.7430 288.15") && l.EndsWith("271.15   30.4   6240"));
-        }
-
-        [Fact]
-        public void HygrometerBinnedUncertainty()
-        {
-            Assert.Equal(new[] { "BU1250_2024_03_05_hygro_uncertainty.csv" }, LoadAndSend("bu1250fle2.dat", "Output hygrometer binned uncertainty file"));
-            string[] csv = Read("BU1250_2024_03_05_hygro_uncertainty.csv");
-            Assert.Equal("bin alt [km], avg press [mb], avg fpt [deg C], std err est [deg C], avg wvmr [ppmv], std err est [ppmv]", csv[0]);
-            // The 1.75 km bin holds the rows at 835, 830 and 824 hPa (frost points -2, -2.5, -3).
-            Assert.StartsWith("1.750, 829.67, -2.500, ", csv[1]);
-        }
-
-        [Fact]
-        public void StandardFiles()
-        {
-            Assert.Equal(new[] { "bu1250_2024_03_05_17.l100", "bu1250_2024_03_05_fleout.dat", "bu1250fle2.dat", "bu20240305.lev2" },
-                LoadAndSend("bu1250fle2.dat", "Output standard files"));
-            string[] lev = Read("bu20240305.lev2");
-            Assert.StartsWith("Water Vapor Sonde Vertical Profile Data: ", lev[2]);
-            Assert.Contains("Hygrometer ID  : 0001", lev);
-            Assert.Contains("8   810.5   2.000   304.0   13.1     1.0     44   -4.03  5.41E+03", lev);
         }
     }
 }

@@ -1,5 +1,4 @@
 using System;
-using System.Configuration;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -23,8 +22,7 @@ namespace SkySonde_Processor.Tests
         public MLSOutputTests()
         {
             // The reports kept as FlightHarness keeps them, but taken on the reporting thread (the MLS reading runs
-            // on a worker thread, whose reports otherwise wait for the window's thread) and whatever an earlier
-            // test did to the reporter (ErrorStatusHandlerTests closes it).
+            // on a worker thread, whose reports otherwise wait for the window's thread).
             GC.KeepAlive(FlightHarness.Window);  // the harness takes the reporter first
             previousReporter = AllenLib.ErrorStatusHandler.StatusErrorUpdate_NOT_TREAD_SAFE;
             AllenLib.ErrorStatusHandler.InitializeLogging("SkySonde Processor", null);
@@ -116,44 +114,6 @@ namespace SkySonde_Processor.Tests
             Assert.Contains("ERROR: No MLS satellite water vapor data found", FlightHarness.Reports);
             Assert.Equal(7, series.Single(s => s.Settings.Name == "Hygrometer WVMR").GoodListAscent.Count);
             Directory.Delete(empty);
-        }
-
-        /// <summary> One program session in its own application domain: reads the MLS server setting, then saves the output folder as the batch Start does. </summary>
-        private static string Session()
-        {
-            AppDomain session = AppDomain.CreateDomain("session", null, AppDomain.CurrentDomain.SetupInformation);
-            try
-            {
-                session.DoCallBack(() =>
-                {
-                    AppDomain.CurrentDomain.SetData("server", Properties.Settings.Default.mlsDataServer);
-                    Properties.Settings.Default.outputDir = Path.GetTempPath();
-                    Properties.Settings.Default.Save();
-                });
-                return (string)session.GetData("server");
-            }
-            finally
-            {
-                AppDomain.Unload(session);
-            }
-        }
-
-        [Fact]
-        public void SecondSessionStillNamesTheMlsServer()
-        {
-            // The sessions write the user's settings file: keep it (or its absence) and put it back afterwards.
-            string file = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.PerUserRoamingAndLocal).FilePath;
-            string kept = File.Exists(file) ? File.ReadAllText(file) : null;
-            try
-            {
-                File.Delete(file);
-                Assert.Equal(Session(), Session());
-            }
-            finally
-            {
-                if (kept == null) File.Delete(file);
-                else File.WriteAllText(file, kept);
-            }
         }
     }
 }

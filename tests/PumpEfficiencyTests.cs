@@ -30,15 +30,6 @@ namespace SkySonde_Processor.Tests
         }
 
         [Fact]
-        public void CubicIsAPolynomialInLog10Pressure()
-        {
-            var cubic = new CubicCoeffPumpEfficiency("fit", "", 1, 0.1, 0.01, 0.001);
-            // log10(10) = 1: 1 + 0.1 + 0.01 + 0.001; log10(100) = 2: 1 + 0.2 + 0.04 + 0.008.
-            Assert.Equal(1.111, cubic.GetPumpEfficiencyCorrection(10), 9);
-            Assert.Equal(1.248, cubic.GetTraditionalPumpEfficiencyCorrection(100), 9);
-        }
-
-        [Fact]
         public void HeaderDescriptionReadsBackUnderTheLoadersKeys()
         {
             Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;

@@ -257,12 +257,9 @@ namespace GMap.NET.WindowsForms
     {
         public GMapOverlay(string id)
         {
-            Id = id;
             Routes.CollectionChanged += (sender, e) => Control?.Invalidate();
             Markers.CollectionChanged += (sender, e) => Control?.Invalidate();
         }
-
-        public string Id { get; }
 
         public ObservableCollection<GMapRoute> Routes { get; } = new ObservableCollection<GMapRoute>();
 
