@@ -44,12 +44,6 @@ namespace SkySonde_Processor.Tests
             Assert.True(done(), "timed out");
         }
 
-        /// <summary> The lines of a written file, trimmed. </summary>
-        private static string[] Read(string name)
-        {
-            return File.ReadAllLines(Path.Combine(FlightHarness.OutputDir, name)).Select(l => l.Trim()).ToArray();
-        }
-
         /// <summary> Presses Start; the output folder it saves in the settings is not written to disk. </summary>
         private static void ClickStart()
         {
@@ -106,16 +100,16 @@ namespace SkySonde_Processor.Tests
                 string[] l100 = File.ReadAllLines(Path.Combine(FlightHarness.OutputDir, "bu1250_2024_03_05_17.l100"));
                 Assert.Contains("Flight Number  : BU1250", l100);
                 Assert.Contains(l100, l => l.StartsWith("  18   830.0   1.800") && l.EndsWith("-2.50  6.02E+03"));
-                string[] ames = Read("BU1250_20240305.txt");
+                string[] ames = FlightHarness.ReadOutput("BU1250_20240305.txt");
                 Assert.StartsWith("DOE J.              WVSONDE     BOULDER     WATERVAPOR  05-MAR-2024 17:00:00", ames[0]);
                 Assert.Contains("Hygrometer number : 0001", ames);
                 // Launch row: 835 hPa, 288.15 K; frost point 271.15 K, RH over water 30.4 %, 6240 ppmv.
                 Assert.Contains(ames, l => l.StartsWith("0.0  835.00  1.7430 288.15") && l.EndsWith("271.15   30.4   6240"));
-                string[] csv = Read("BU1250_2024_03_05_hygro_uncertainty.csv");
+                string[] csv = FlightHarness.ReadOutput("BU1250_2024_03_05_hygro_uncertainty.csv");
                 Assert.Equal("bin alt [km], avg press [mb], avg fpt [deg C], std err est [deg C], avg wvmr [ppmv], std err est [ppmv]", csv[0]);
                 // The 1.75 km bin holds the rows at 835, 830 and 824 hPa (frost points -2, -2.5, -3).
                 Assert.StartsWith("1.750, 829.67, -2.500, ", csv[1]);
-                string[] lev = Read("bu20240305.lev2");
+                string[] lev = FlightHarness.ReadOutput("bu20240305.lev2");
                 Assert.StartsWith("Water Vapor Sonde Vertical Profile Data: ", lev[2]);
                 Assert.Contains("Hygrometer ID  : 0001", lev);
                 Assert.Contains("8   810.5   2.000   304.0   13.1     1.0     44   -4.03  5.41E+03", lev);

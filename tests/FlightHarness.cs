@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using SkySonde_Processor.Controllers;
 using SkySonde_Processor.DataModels;
 using SkySonde_Processor.Messaging;
@@ -48,6 +49,12 @@ namespace SkySonde_Processor.Tests
 
         /// <summary> The output folder of the last CopyToNewFolder: "out" inside it, empty at first. </summary>
         public static string OutputDir { get; private set; }
+
+        /// <summary> The lines of a file written to OutputDir, trimmed. </summary>
+        public static string[] ReadOutput(string name)
+        {
+            return File.ReadAllLines(Path.Combine(OutputDir, name)).Select(l => l.Trim()).ToArray();
+        }
 
         /// <summary> A copy of the named files (from data/) in a new folder; its "out" subfolder becomes the output folder. </summary>
         public static string CopyToNewFolder(params string[] relativePaths)

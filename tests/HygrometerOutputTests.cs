@@ -20,17 +20,11 @@ namespace SkySonde_Processor.Tests
             return Directory.GetFiles(FlightHarness.OutputDir).Select(Path.GetFileName).OrderBy(n => n, StringComparer.Ordinal).ToArray();
         }
 
-        /// <summary> The lines of a written file, trimmed. </summary>
-        private static string[] Read(string name)
-        {
-            return File.ReadAllLines(Path.Combine(FlightHarness.OutputDir, name)).Select(l => l.Trim()).ToArray();
-        }
-
         [Fact]
         public void OzoneAndHygrometerFle2HasBothInstrumentsColumns()
         {
             Assert.Equal(new[] { "bu1251fle2.dat" }, LoadAndSend("bu1251fle.dat", "Output fle2.dat file"));
-            string[] fle2 = Read("bu1251fle2.dat");
+            string[] fle2 = FlightHarness.ReadOutput("bu1251fle2.dat");
             Assert.Contains("Instrument Type = Water Vapor and Ozone Sonde", fle2);
             // "001" is padded to 0001, the thermistor calibration in thermistor_calibrations.xml.
             Assert.Contains("Hygrometer number = 0001", fle2);
