@@ -184,7 +184,7 @@ namespace SkySonde_Processor.Controllers
 			displayGUI.AddOptionsMenuItem("Show Flight Trajectory on Map");
 			if (RadiosondeAttached && OzonesondeAttached)
 				displayGUI.AddOptionsMenuItem("Ozone laminae gravity/rossby wave analysis");
-			if (radiosondeController.RadiosondeData.GPSAltitudeIndex >= 0)
+			if (RadiosondeAttached && (radiosondeController.RadiosondeData.GPSAltitudeIndex >= 0))
 			{
 				displayGUI.AddOptionsMenuItem("Calculate pressure offset");
 			}
@@ -205,7 +205,7 @@ namespace SkySonde_Processor.Controllers
 			// The launch dialog is requested 200 ms later through the message handler, so it opens
 			// after SetupGUI has returned. It is never requested in batch mode or when LaunchIndex
 			// is 0 or below.
-			if ((radiosondeController.RadiosondeData.DataSet.LaunchIndex > 0) && (!displayGUI.IsBatchMode()))
+			if (RadiosondeAttached && (radiosondeController.RadiosondeData.DataSet.LaunchIndex > 0) && (!displayGUI.IsBatchMode()))
 			{
 				delaySurfaceLaunchInfoDialogTimer = new System.Timers.Timer(200);
 				delaySurfaceLaunchInfoDialogTimer.Elapsed += DelayedShowSurfaceLaunchInfo;
@@ -1190,6 +1190,10 @@ namespace SkySonde_Processor.Controllers
 						if (!HygrometerAttached)
 							throw new Exception("No hygrometer data available to offset hygrometer pressure");
 						hygrometerController.HygroData.CalculateHygrometerGeopotAltitude();
+					}
+					else if (radiosondeController.RadiosondeData.AltitudeSourceType == AltitudeSource.GPS_ALTITUDE)
+					{
+						// GPS altitude does not depend on the pressure, so nothing to recalculate
 					}
 					else
 						throw new Exception("Unrecognized altitude source when adjusting pressure value in MultiController");
