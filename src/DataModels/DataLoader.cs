@@ -381,7 +381,7 @@ namespace SkySonde_Processor.DataModels
             if (units.Count < fields.Count) // Drop final column if unit has less # of columns, then
             {
                 units.RemoveAt(units.Count - 1);
-                for (int i = 0; i < fields.Count - units.Count; ++i) units.Add("");   // if not filled, leave blank
+                while (units.Count < fields.Count) units.Add("");   // if not filled, leave blank
             }
             if (fields.Count != units.Count) throw new System.Exception("Header fields count doesn't match units count in " + filename);
 
