@@ -4,6 +4,7 @@ using System.Linq;
 using AllenLib;
 using System.IO;
 using System.Xml.Linq;
+using System.Globalization;
 
 namespace SkySonde_Processor.DataModels.HygrometerCalibration
 {
@@ -85,11 +86,11 @@ namespace SkySonde_Processor.DataModels.HygrometerCalibration
                     List<double> resistancesList = new List<double>();
                     List<double> coefficientsList = new List<double>();
                     foreach(XElement point in points) {
-                        // double.Parse uses the current culture, so decimal separators in the file
-                        // must match the machine settings.
-                        temperaturesList.Add(double.Parse(point.Element("temperature").Value));
-                        resistancesList.Add(double.Parse(point.Element("resistance").Value));
-                        coefficientsList.Add(double.Parse(point.Element("coefficient").Value));
+                        // double.Parse uses the invariant culture, so decimal separators in the file
+                        // must be points whatever the machine settings.
+                        temperaturesList.Add(double.Parse(point.Element("temperature").Value, CultureInfo.InvariantCulture));
+                        resistancesList.Add(double.Parse(point.Element("resistance").Value, CultureInfo.InvariantCulture));
+                        coefficientsList.Add(double.Parse(point.Element("coefficient").Value, CultureInfo.InvariantCulture));
                     }
                     theCalibration.FitHighQuality = new ThermistorFitSteinhartHart(resistancesList.ToArray(), temperaturesList.ToArray(), coefficientsList.ToArray());
                     theCalibration.HighQualityFitName = fit.Element("fit_name").Value;
@@ -100,12 +101,12 @@ namespace SkySonde_Processor.DataModels.HygrometerCalibration
                     List<XElement> lOldFitPoints = (from newFitOldVersionPoint in lOldFits.Descendants("point")
                                                  select newFitOldVersionPoint).ToList();
                     if(lOldFitPoints.Count() != 3) throw new Exception("Unexpected number of points in standard 3-point XML calibration for thermistor " + serialNumber);
-                    double t1 = double.Parse(lOldFitPoints[0].Element("temperature").Value);
-                    double r1 = double.Parse(lOldFitPoints[0].Element("resistance").Value);
-                    double t2 = double.Parse(lOldFitPoints[1].Element("temperature").Value);
-                    double r2 = double.Parse(lOldFitPoints[1].Element("resistance").Value);
-                    double t3 = double.Parse(lOldFitPoints[2].Element("temperature").Value);
-                    double r3 = double.Parse(lOldFitPoints[2].Element("resistance").Value);
+                    double t1 = double.Parse(lOldFitPoints[0].Element("temperature").Value, CultureInfo.InvariantCulture);
+                    double r1 = double.Parse(lOldFitPoints[0].Element("resistance").Value, CultureInfo.InvariantCulture);
+                    double t2 = double.Parse(lOldFitPoints[1].Element("temperature").Value, CultureInfo.InvariantCulture);
+                    double r2 = double.Parse(lOldFitPoints[1].Element("resistance").Value, CultureInfo.InvariantCulture);
+                    double t3 = double.Parse(lOldFitPoints[2].Element("temperature").Value, CultureInfo.InvariantCulture);
+                    double r3 = double.Parse(lOldFitPoints[2].Element("resistance").Value, CultureInfo.InvariantCulture);
                     theCalibration.Fit3PointHolger = new ThermistorFitSteinhart3PointHolger(r1, r2, r3, t1, t2, t3);
                 }
                 else { // if no high-quality fit .. standard 3-point xml file
@@ -113,12 +114,12 @@ namespace SkySonde_Processor.DataModels.HygrometerCalibration
                     // three are required.
                     List<XElement> points = calibration.Descendants("point").ToList();
                     if(points.Count() != 3) throw new Exception("Unexpected number of points in standard 3-point XML calibration for thermistor " + serialNumber);
-                    double temperatureA = double.Parse(points[0].Element("temperature").Value);
-                    double resistanceA = double.Parse(points[0].Element("resistance").Value);
-                    double temperatureB = double.Parse(points[1].Element("temperature").Value);
-                    double resistanceB = double.Parse(points[1].Element("resistance").Value);
-                    double temperatureC = double.Parse(points[2].Element("temperature").Value);
-                    double resistanceC = double.Parse(points[2].Element("resistance").Value);
+                    double temperatureA = double.Parse(points[0].Element("temperature").Value, CultureInfo.InvariantCulture);
+                    double resistanceA = double.Parse(points[0].Element("resistance").Value, CultureInfo.InvariantCulture);
+                    double temperatureB = double.Parse(points[1].Element("temperature").Value, CultureInfo.InvariantCulture);
+                    double resistanceB = double.Parse(points[1].Element("resistance").Value, CultureInfo.InvariantCulture);
+                    double temperatureC = double.Parse(points[2].Element("temperature").Value, CultureInfo.InvariantCulture);
+                    double resistanceC = double.Parse(points[2].Element("resistance").Value, CultureInfo.InvariantCulture);
                     theCalibration.Fit3PointHolger = new ThermistorFitSteinhart3PointHolger(resistanceA, resistanceB, resistanceC, temperatureA, temperatureB, temperatureC);
                 }
                 // The first definition wins. A later entry for the same number is still parsed,
