@@ -53,8 +53,8 @@ namespace SkySonde_Processor.DataModels.HygrometerCalibration
             theString.AppendFormat("      Hygro cal resistances = {0:0.0}", Resistances[0]);
             for(int i = 1; i < Resistances.Count; i++) theString.AppendFormat(", {0:0.0}", Resistances[i]);
             theString.AppendLine();
-            theString.AppendFormat("     Hygro cal coefficients = {0:0.0}", Coefficients[0]);
-            for(int i = 1; i < Coefficients.Count; i++) theString.AppendFormat(", {0:0.0}", Coefficients[i]);
+            theString.AppendFormat("     Hygro cal coefficients = {0:R}", Coefficients[0]);
+            for(int i = 1; i < Coefficients.Count; i++) theString.AppendFormat(", {0:R}", Coefficients[i]);
             theString.AppendLine();
 
             return theString.ToString();
