@@ -456,7 +456,7 @@ namespace SkySonde_Processor.DataModels
                 {
                     hygrometerData.LowTemperatureFrostpointCorrection = $"Unneeded ({hygrometerData.HygroThermistorCalibration.FitHighQuality.Temperatures.Count()}-point fit, no extrapolation)";
                 }
-                else hygrometerData.LowTemperatureFrostpointCorrection = "Yes";
+                else hygrometerData.LowTemperatureFrostpointCorrection = "No";
             }
         }
 
