@@ -287,7 +287,7 @@ namespace SkySonde_Processor.DataModels
             ResistanceM45DegCIndex = HeaderDict.IndexOf("resistance at -45 deg C", false);
             ResistanceM79DegCIndex = HeaderDict.IndexOf("resistance at -79 deg C", false);
             // This column feeds GoodHygroLabInstrumentFlag in the loop below. A row counts as good
-            // only when the stored value is exactly 1, so a value of 3 (bits 0 and 1 both set)
+            // only when the stored value is exactly 3 (bits 0 and 1 both set), so a value of 1
             // counts as bad.
             OriginalFlagsIndex = HeaderDict.IndexOf("hygro lab instrument flag", false);
             // InitialCalculations creates a column under this exact header name when it is
@@ -314,7 +314,7 @@ namespace SkySonde_Processor.DataModels
                 // bit 1 - optics tempurature oscillation detection - 1 if oscillation not present
                 // bit 2 - ? - ?
                 if (OriginalFlagsIndex >= 0)
-                    dataSet[i].GoodHygroLabInstrumentFlag = dataSet[i][OriginalFlagsIndex] == 1;
+                    dataSet[i].GoodHygroLabInstrumentFlag = dataSet[i][OriginalFlagsIndex] == 3;
             }
         }
 
