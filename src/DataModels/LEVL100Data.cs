@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Windows.Forms;
 using RadiosondeParsingLibrary;
 using SatelliteWaterVaporLibrary;
@@ -173,7 +174,7 @@ namespace SkySonde_Processor.DataModels
             var timeString = dataSet.DescriptionDict.ValueOf("Launch Time");
             // DateTime.Parse reads the joined date and time with the current culture. It throws
             // FormatException when the text cannot be read, which stops construction.
-            LaunchDateTime = DateTime.Parse(dateString + " " + timeString).ToUniversalTime();
+            LaunchDateTime = DateTime.Parse(dateString + " " + timeString, CultureInfo.CurrentCulture, DateTimeStyles.AssumeUniversal | DateTimeStyles.AdjustToUniversal);
             HygrometerNumber = dataSet.DescriptionDict.ValueOf("Hygrometer ID", false);
         }
 
