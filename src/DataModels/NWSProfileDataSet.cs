@@ -277,7 +277,7 @@ namespace SkySonde_Processor.DataModels
                 string bogusHeaderLine = stringReader.ReadLine();
 
                 for (int i = 0; i < headerStrings.Length; i++)
-                    HeaderDict.AddHeaderField(headerStrings[i], headerUnits[i], DataRow.FlagType.NONE, false);
+                    HeaderDict.AddHeaderField(headerStrings[i], headerStrings[i] == "HGHT" ? "km" : headerStrings[i] == "SKNT" ? "m/s" : headerUnits[i], DataRow.FlagType.NONE, false);
 
                 PressureIndex = HeaderDict.IndexOf("PRES");
                 AltitudeIndex = HeaderDict.IndexOf("HGHT");
