@@ -657,24 +657,26 @@ namespace SkySonde_Processor.DataModels
 		/// <summary>
 		/// Needs pressure and altitude. Cell current is derived only when the file lacks it,
 		/// because CellCurrentCalc throws if the column exists. Ozone pressure must exist before
-		/// the stop-row search, which requires an ozone pressure column. The full field pass then
-		/// recomputes pressure from cell current, so the Oltmans correction is applied once.
+		/// the stop-row search, which requires an ozone pressure column. When cell current was
+		/// derived from a file marked Oltmans- or 6A-corrected, the file's ozone pressure is kept,
+		/// so no correction is applied again.
 		/// </summary>
 		public override void InitialCalculations()
 			{
 			if (this.radiosondeData.AltitudeIndex < 0 || this.radiosondeData.PressureIndex < 0)
 				throw new Exception("Invalid pressure or altitude index for initial ozone calculations");
 
+			bool filePressureKept = this.OzoneCellCurrentIndex < 0 && (this.OltmansSolutionCorrectionApplied || !double.IsNaN(this.Ozonesonde6ASondeTypeCorrection));
 			if (this.OzoneCellCurrentIndex < 0)
 				{
 				this.CalculateCellCurrent();
 				}
 
-			this.CalculateOzonePressureAndMixingRatio(true);
+			this.CalculateOzonePressureAndMixingRatio(!filePressureKept);
 			// The stop row is re-searched when it is unset or its row is no longer flagged good.
 			if (this.TotalOzoneStopRowIndex == 0 || !this.DataSet[this.TotalOzoneStopRowIndex].GoodOzoneFlag)
 				this.CalculateTotalColumnStopRowIndex();
-			this.CalculateOzoneFields(true, this.OltmansSolutionCorrectionApplied, this.oltmansTermA, this.oltmansTermB);
+			this.CalculateOzoneFields(!filePressureKept, this.OltmansSolutionCorrectionApplied && !filePressureKept, this.oltmansTermA, this.oltmansTermB);
 
 			// Cleared so results computed from the old profile are not reused.
 			this.WaveLaminaeCalcs = null;
