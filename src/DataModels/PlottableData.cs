@@ -299,9 +299,9 @@ namespace SkySonde_Processor.DataModels
                 double x = thisRow[settings.XIndex, false, true];
                 double y = thisRow[settings.YIndex, false, true];
                 // Both bounds are inclusive, so a point lying exactly on the box edge is flagged.
-                if (x >= xMin && x <= xMax)
+                if (!double.IsNaN(x) && (double.IsNaN(xMin) || x >= xMin) && (double.IsNaN(xMax) || x <= xMax))
                 {
-                    if (y >= yMin && y <= yMax)
+                    if (!double.IsNaN(y) && (double.IsNaN(yMin) || y >= yMin) && (double.IsNaN(yMax) || y <= yMax))
                         thisRow.SetFlag(settings.FlagType, good);
                 }
             }
