@@ -2030,7 +2030,8 @@ namespace SkySonde_Processor.DataModels
                 // This compares rows 0, 1, the middle row and the last row. If all four match
                 // exactly, the humidity sensor temperature is treated as a copy of the raw
                 // temperature.
-                if (ds[0][radiosondeData.RadiosondeHumiditySensorTemperatureIndex] == ds[0][radiosondeData.RadiosondeRawTemperatureIndex] &&
+                if (radiosondeData.RadiosondeRawTemperatureIndex >= 0 &&
+                   ds[0][radiosondeData.RadiosondeHumiditySensorTemperatureIndex] == ds[0][radiosondeData.RadiosondeRawTemperatureIndex] &&
                    ds[1][radiosondeData.RadiosondeHumiditySensorTemperatureIndex] == ds[1][radiosondeData.RadiosondeRawTemperatureIndex] &&
                    ds[ds.Count / 2][radiosondeData.RadiosondeHumiditySensorTemperatureIndex] == ds[ds.Count / 2][radiosondeData.RadiosondeRawTemperatureIndex] &&
                    ds[ds.Count - 1][radiosondeData.RadiosondeHumiditySensorTemperatureIndex] == ds[ds.Count - 1][radiosondeData.RadiosondeRawTemperatureIndex])
