@@ -273,7 +273,7 @@ namespace SkySonde_Processor.DataModels
 				int j = 0;
 				while (HeaderDict.GetHeaderFieldNames().Contains(fieldName))
 					fieldName = fieldName + " " + j;
-				HeaderDict.AddHeaderField(fieldName, " [ppm]", DataRow.FlagType.NONE);
+				HeaderDict.AddHeaderField(fieldName, "[mPa]", DataRow.FlagType.NONE);
 
 				mlsProfileDateTimeList.Add(mlsProfile.ProfileDateTime);
 				mlsProfileLatitudeList.Add(mlsProfile.Latitude);
