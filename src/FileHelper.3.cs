@@ -218,7 +218,11 @@ namespace SkySonde_Processor
             double firstTropAlt = dataSet[radiosondeData.FirstTropopauseRowIndex][radiosondeData.AltitudeIndex];
             double firstTropPress = dataSet[radiosondeData.FirstTropopauseRowIndex][radiosondeData.PressureIndex];
             if (double.IsNaN(firstTropAlt) || double.IsNaN(firstTropPress))
+            {
+                sw.Close();
+                File.Delete(filename);
                 throw new Exception("Missing tropopause information for cysalix 1 km trop relative file");
+            }
 
             sw.Write(", {0:0.000}, {1:0.000}", firstTropAlt, firstTropPress);
 
@@ -348,6 +352,8 @@ namespace SkySonde_Processor
                 // has already been written.
                 if (totalColumnOzone.Count == 0 || totalColumnAlt.Count == 0 || totalColumnPress.Count == 0)
                 {
+                    sw.Close();
+                    File.Delete(filename);
                     throw new Exception("Not enough data points in slice to make Cysalix total column file");
                 } // error check: 0 data points
 
