@@ -181,7 +181,8 @@ namespace SkySonde_Processor
             }
 
             // Open this up as an existing NETCDF Dataset to be added to
-            Microsoft.Research.Science.Data.DataSet ncDataSet = Microsoft.Research.Science.Data.DataSet.Open(filename, Microsoft.Research.Science.Data.ResourceOpenMode.OpenOrCreate);
+            using (Microsoft.Research.Science.Data.DataSet ncDataSet = Microsoft.Research.Science.Data.DataSet.Open(filename, Microsoft.Research.Science.Data.ResourceOpenMode.OpenOrCreate))
+            {
 
             // document metadata
             DateTime launchTime = radiosondeData.LaunchDateTime;
@@ -337,6 +338,7 @@ namespace SkySonde_Processor
                 var.Metadata["long_name"] = "wind direction";
             }
             //---------end of GPS section
+            }
         }
     }
 }

@@ -110,7 +110,7 @@ namespace Microsoft.Research.Science.Data
     /// <summary>
     /// One NetCDF file: its global attributes and its variables.
     /// </summary>
-    public class DataSet
+    public class DataSet : IDisposable
     {
         private readonly string path;
         private readonly List<Variable> variables = new List<Variable>();
@@ -169,6 +169,13 @@ namespace Microsoft.Research.Science.Data
             Variable<DataType> variable = new Variable<DataType>(path, varName);
             variables.Add(variable);
             return variable;
+        }
+
+        /// <summary>
+        /// No handle is held between calls, so there is nothing to release.
+        /// </summary>
+        public void Dispose()
+        {
         }
     }
 }
