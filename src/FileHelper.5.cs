@@ -163,7 +163,8 @@ namespace SkySonde_Processor
 
             // The dataset is opened only after every check above has passed. A validation
             // exception therefore leaves the target file untouched.
-            Microsoft.Research.Science.Data.DataSet ds = Microsoft.Research.Science.Data.DataSet.Open(filename, ResourceOpenMode.Create);
+            using (Microsoft.Research.Science.Data.DataSet ds = Microsoft.Research.Science.Data.DataSet.Open(filename, ResourceOpenMode.Create))
+            {
 
             DateTime tcs = radiosondeData.LaunchDateTime;//LaunchDateTime is UTC
             // The end of coverage is taken from the last row of the dataset, not from the last bin
@@ -294,6 +295,8 @@ namespace SkySonde_Processor
                 temp.Metadata["Units"] = "degree";
                 temp.Metadata["coverage_content_type"] = "physicalMeasurement";
                 temp.Metadata["long_name"] = "wind direction";
+            }
+            ds.Commit();
             }
         }
     }

@@ -172,6 +172,13 @@ namespace Microsoft.Research.Science.Data
         }
 
         /// <summary>
+        /// Nothing is left to write: every change reached the file when it was made.
+        /// </summary>
+        public void Commit()
+        {
+        }
+
+        /// <summary>
         /// No handle is held between calls, so there is nothing to release.
         /// </summary>
         public void Dispose()
