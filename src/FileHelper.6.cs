@@ -450,7 +450,7 @@ namespace SkySonde_Processor
             }
 
             // Get the last field info from the output list (used in loops below)
-            FieldInfo lastFieldInfo = fleoutFieldsList.Last();
+            FieldInfo lastFieldInfo = fleoutFieldsList.LastOrDefault(f => f.FieldIsAvailableForOutput(dataSet));
 
             // Write out data to the STREAM
             foreach (FieldInfo fieldInfo in fleoutFieldsList)
@@ -461,7 +461,7 @@ namespace SkySonde_Processor
                 if (fieldInfo.FieldIsAvailableForOutput(dataSet))
                 {
                     streamWriter.Write(fieldInfo.HeaderFormat, fieldInfo.Name);
-                    // The comma is decided against lastFieldInfo, the last entry of the full list,
+                    // The comma is decided against lastFieldInfo, the last available entry of the list,
                     // the same way here, in the units row and in the data rows.
                     if (!fieldInfo.Equals(lastFieldInfo))
                         streamWriter.Write(@",");
@@ -553,7 +553,7 @@ namespace SkySonde_Processor
                 streamReader.Close();
 
                 // Write out the rest of the data to file...
-                lastFieldInfo = fleoutFieldsList.Last();
+                lastFieldInfo = fleoutFieldsList.LastOrDefault(f => f.FieldIsAvailableForOutput(dataSet));
                 // Rows before LaunchIndex are never written. If LaunchIndex is at or past Size(),
                 // the file holds only the header.
                 for (int row = dataSet.LaunchIndex; row < dataSet.Size(); ++row)
