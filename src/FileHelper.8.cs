@@ -590,8 +590,8 @@ namespace SkySonde_Processor
             // These surface values come from the first row of the data set, not from the launch
             // row. The pump temperature fills both internal temperature fields.
             sw.Write("{0:0.000} ", dataSet[0][ozonesondeData.OzonePressureIndex]);
-            sw.Write("{0:0.000} ", dataSet[0][ozonesondeData.PumpTemperatureIndex]);
-            sw.Write("{0:0.000} ", dataSet[0][ozonesondeData.PumpTemperatureIndex]);
+            sw.Write("{0:0.000} ", dataSet[0][ozonesondeData.PumpTemperatureIndex] + 273.15);
+            sw.Write("{0:0.000} ", dataSet[0][ozonesondeData.PumpTemperatureIndex] + 273.15);
             // The turn point supplies the minimum pressure and the maximum height; altitude is
             // held in km and written in m.
             sw.Write("{0:0.00} ", radiosondeData.TurnPressure);
