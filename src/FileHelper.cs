@@ -58,11 +58,11 @@ namespace SkySonde_Processor
                     if(child.Name == "solutionDescription")
                         solution.Description = child.FirstChild.Value;
                     if(child.Name == "KI")
-                        solution.KIFraction = double.Parse(child.FirstChild.Value);
+                        solution.KIFraction = double.Parse(child.FirstChild.Value, CultureInfo.InvariantCulture);
                     if(child.Name == "KBr")
-                        solution.KBrFraction = double.Parse(child.FirstChild.Value);
+                        solution.KBrFraction = double.Parse(child.FirstChild.Value, CultureInfo.InvariantCulture);
                     if(child.Name == "buffer")
-                        solution.BufferFraction = double.Parse(child.FirstChild.Value);
+                        solution.BufferFraction = double.Parse(child.FirstChild.Value, CultureInfo.InvariantCulture);
                 }
                 ozonesondeSolutionList.Add(solution);
             }
