@@ -884,6 +884,8 @@ namespace SkySonde_Processor
         {
             mouseDown = true;
             mouseDownPoint = e.Location;
+            selectionBox.Location.Width = 0;
+            selectionBox.Location.Height = 0;
 
             // The point is recorded for any button, but only a left-button drag draws the box.
             // Returning false keeps ZedGraph's own zoom and pan working.
