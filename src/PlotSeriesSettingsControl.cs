@@ -97,6 +97,9 @@ namespace SkySonde_Processor
                 case SymbolType.Triangle:
                     seriesSymbolStyleComboBox.SelectedIndex = 3;
                     break;
+                case SymbolType.None:
+                    seriesSymbolStyleComboBox.SelectedIndex = 4;
+                    break;
                 default:
                     seriesSymbolStyleComboBox.SelectedIndex = 0;
                     break;
@@ -130,6 +133,7 @@ namespace SkySonde_Processor
                     seriesLineStyleComboBox.SelectedIndex = 0;
                     break;
             }
+            if (!settings.LineVisible) seriesLineStyleComboBox.SelectedIndex = 5;
             seriesLineSizeNumericUpDown.Value = (decimal)settings.LineSize;
 
             if (settings.IsX2Axis) seriesXAxisComboBox.SelectedIndex = 1;
