@@ -177,6 +177,14 @@ namespace SkySonde_Processor
                 }
             }
 
+            if (dataListAscent.Count + dataListDescent.Count == 0)
+            {
+                minX = zedGraphControl1.GraphPane.XAxis.Scale.Min;
+                maxX = zedGraphControl1.GraphPane.XAxis.Scale.Max;
+                minY = zedGraphControl1.GraphPane.YAxis.Scale.Min;
+                maxY = zedGraphControl1.GraphPane.YAxis.Scale.Max;
+            }
+
             double latMargin, lonMargin;
             // The margin is 5% of the data span, with a floor of 0.5 km. A 40 km span gives 2 km;
             // a 4 km span gives 0.2, raised to 0.5.
