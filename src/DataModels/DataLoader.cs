@@ -1251,7 +1251,8 @@ namespace SkySonde_Processor.DataModels
             char[] dashColon = new[] { '-', ':' };
 
             #region load .nc RSX data
-            Microsoft.Research.Science.Data.DataSet ds = Microsoft.Research.Science.Data.DataSet.Open(filename, ResourceOpenMode.ReadOnly);
+            using (Microsoft.Research.Science.Data.DataSet ds = Microsoft.Research.Science.Data.DataSet.Open(filename, ResourceOpenMode.ReadOnly))
+            {
 
             // Every global attribute of the NetCDF file becomes a description pair, converted with
             // ToString().
@@ -1309,6 +1310,7 @@ namespace SkySonde_Processor.DataModels
 
 
 
+            }
             }
             #endregion
         }
