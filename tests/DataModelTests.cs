@@ -1,4 +1,6 @@
 using System;
+using System.IO;
+using System.Linq;
 using SkySonde_Processor.DataModels;
 using SkySonde_Processor.DataModels.Names;
 using Xunit;
@@ -26,6 +28,18 @@ namespace SkySonde_Processor.Tests
             Assert.Equal(-1, data.HeaderDict.IndexOf(HygrometerHeaderNames.HygrometerPressureStrings, false));
             Assert.Throws<ArgumentException>(() => data.HeaderDict.IndexOf(HygrometerHeaderNames.HygrometerPressureStrings));
             Assert.Throws<ArgumentException>(() => data.DescriptionDict.ValueOf(HygrometerDescriptionNames.HygrometerNumberStrings));
+        }
+
+        [Fact]
+        public void UnitsLineShorterThanTheFieldsLineLoadsWithBlankUnits()
+        {
+            // The units line of the copy lacks the last two units ("[]" of O3 Flag, "[deg]" of GPS lat); the
+            // loader drops one more and leaves the columns without a unit blank.
+            Assert.NotNull(FlightHarness.Window);
+            string file = Path.Combine(FlightHarness.CopyToNewFolder("flights/bu1236fle.dat"), "bu1236fle.dat");
+            File.WriteAllLines(file, File.ReadAllLines(file).Select(l => l.EndsWith("[deg]") ? l.Substring(0, l.LastIndexOf(',', l.LastIndexOf(',') - 1)) : l));
+            DataSet data = new DataLoader(file, "", DataLoader.DataLoaderOptions.NONE, p => { }).Data;
+            Assert.Equal(new[] { "[mPa]", "", "", "" }, data.HeaderDict.GetHeaderFieldUnits().Skip(5));
         }
 
         [Fact]

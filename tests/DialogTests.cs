@@ -298,6 +298,12 @@ namespace SkySonde_Processor.Tests
             Assert.Contains(File.ReadAllLines(fle2), l => l.Trim() == "Pressure data source = GPS Geopot Pressure");
             Assert.Equal(Column(fle2, "GPS Press"), Column(fle2, "Press"));
             Assert.NotEqual(Column(fle2, "Praw")[1], Column(fle2, "Press")[1]);
+
+            // With GPS altitude as the altitude source, a pressure offset has no altitude to recalculate.
+            Answer<SelectPressureAltitudeSourceDialog>(d => { Get<ComboBox>(d, "altitudeSourceComboBox").SelectedItem = "GPS Altitude"; Press(d, "okButton"); });
+            FlightHarness.Send(MessageCategory.OPTIONS_MENU, "Change Pressure/Altitude Source");
+            FlightHarness.Send(MessageCategory.ADJUST_VALUE, "Adjust pressure offset", 0.5);
+            Assert.DoesNotContain("ERROR: Error adjusting value", FlightHarness.Reports);
         }
 
         /// <summary> The typed row range is the one changed (rows 2 and 3 of 5), and the field is listed as manipulated. </summary>

@@ -57,6 +57,18 @@ namespace SkySonde_Processor.Tests
             string[] fleout = Output(Fle, "bu1236_2024_03_05_fleout.dat", "Output fleout.dat file");
             Assert.Contains(fleout, l => l.Trim() == "Flight number = BU1236");
             Assert.Equal(820.0, DatValue(fleout, "Press", 1), 2);
+            Assert.DoesNotContain(fleout, l => l.EndsWith(","));
+        }
+
+        [Fact]
+        public void FleMarkedOltmansCorrectedWithoutCellCurrentKeepsItsOzonePressure()
+        {
+            string file = Path.Combine(FlightHarness.CopyToNewFolder(Fle), "bu1236fle.dat");
+            File.WriteAllLines(file, File.ReadAllLines(file).SelectMany(l => l.Trim() == "pc3 = 0.0"
+                ? new[] { l, "Oltmans solution correction = yes" } : new[] { l.Replace("Header lines = 20", "Header lines = 21") }));
+            FlightHarness.Load(file);
+            FlightHarness.Send(MessageCategory.OPTIONS_MENU, "Output fleout.dat file");
+            Assert.Equal(3.5, DatValue(FlightHarness.ReadOutput("bu1236_2024_03_05_fleout.dat"), "O3 P", 0), 4);
         }
 
         [Fact]
@@ -88,6 +100,8 @@ namespace SkySonde_Processor.Tests
             Assert.Contains("05-MAR-2024 17:00:00", ames[0]);
             int units = Array.FindIndex(ames, l => l.TrimStart().StartsWith("s     hPa"));
             Assert.Equal(new[] { "30.0", "820.00" }, Fields(ames[units + 2]).Take(2));
+            // Both internal temperatures (pump, 25.00 deg C in the first row) in kelvin, as labelled.
+            Assert.Contains(ames, l => l.Contains(" 298.150 298.150 "));
         }
 
         [Theory]
