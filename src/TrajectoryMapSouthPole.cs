@@ -109,7 +109,7 @@ namespace SkySonde_Processor
             LineItem[] GraphMyData = new LineItem[num_circles];
 
             // Spacing between rings. With one circle, the single dashed ring sits at 150 km.
-            double delta = (double)radius / num_circles;
+            double delta = radius / num_circles;
 
             for (int k = 0; k < num_circles; k++)
             {
@@ -284,7 +284,7 @@ namespace SkySonde_Processor
 				height = Height;
 
 			//Let's keep the map square...
-			int ysize = (int)height - 30 - 32;//size of map is height model window minus the axis texts
+			int ysize = height - 30 - 32;//size of map is height model window minus the axis texts
 			int xsize = ysize+30;//30 is because the y-axis is further to the left than it is right; this way, x axis centers on map center (instead of center of chart)
  
 			this.zedGraphControl1.Width = xsize;

@@ -120,7 +120,7 @@ namespace SkySonde_Processor.Controllers
             {
                 // Every row receives the same offset in AdjustValue, so the first row's offset
                 // stands for the whole set.
-                displayGUI.SetPressureOffsetDisplay((double)dataSet[0][hygrometerLabInstrumentData.PressureOffsetIndex]);
+                displayGUI.SetPressureOffsetDisplay(dataSet[0][hygrometerLabInstrumentData.PressureOffsetIndex]);
                 displayGUI.EnablePressureAdjustmentsBox(true);
             }
         }

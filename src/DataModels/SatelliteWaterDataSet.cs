@@ -325,9 +325,9 @@ namespace SkySonde_Processor.DataModels
                 return;
             }
 
-            double mlsCoincidenceHours = (double)Settings.Default.mlsCoincidenceHours;
-            double mlsCoincidenceDegLat = (double)Settings.Default.mlsCoincidenceDegLat;
-            double mlsCoincidenceDegLon = (double)Settings.Default.mlsCoincidenceDegLon;
+            double mlsCoincidenceHours = Settings.Default.mlsCoincidenceHours;
+            double mlsCoincidenceDegLat = Settings.Default.mlsCoincidenceDegLat;
+            double mlsCoincidenceDegLon = Settings.Default.mlsCoincidenceDegLon;
 
             if (setProgress != null) mlsRetrieval.SetProgress = new MLSRetrieval.SetProgressDelegate(setProgress.Invoke);
             mlsRetrieval.DownloadFinishedCallback = new MLSRetrieval.DownloadFinishedDelegate(DownloadFinishedCallback);
