@@ -256,8 +256,7 @@ namespace SkySonde_Processor
                         // from the list.
                         if( !String.IsNullOrEmpty(threadData.ozonesondeSolutionString) )
                         {
-                            string solutionString = threadData.ozonesondeSolutionString;
-                            Message message = new Message(MessageCategory.ADJUST_VALUE, "ozonesonde solution", false, solutionString);
+                            Message message = new Message(MessageCategory.ADJUST_VALUE, "ozonesonde solution", false, threadData.ozonesondeSolutionString);
                             MessageHandler.Instance.SendMessage(message);
                         }
 

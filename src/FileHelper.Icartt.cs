@@ -450,8 +450,7 @@ namespace SkySonde_Processor
                         writer.WriteLine("PI_CONTACT_INFO: Ines Keller, DALMELIA R/GMD1, 100 Example Way, Springfield 00000, ines.keller@lab.example");
                     writer.WriteLine("PLATFORM: small balloon");
 
-                    string location = radiosondeData.StationLocation;
-                    writer.WriteLine("LOCATION: " + location);
+                    writer.WriteLine("LOCATION: " + radiosondeData.StationLocation);
                     writer.WriteLine("ASSOCIATED_DATA: N/A");
 
                     if (hasHygrometer)

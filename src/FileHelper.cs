@@ -494,8 +494,7 @@ namespace SkySonde_Processor
         public static int AltitudeToBinIndex(double altitude, double binWidth)
         {
             altitude = Math.Round(altitude, 4);
-            int binIndex = (int)((altitude + (binWidth / 2)) / binWidth);
-            return binIndex;
+            return (int)((altitude + (binWidth / 2)) / binWidth);
         }
 
         public static void WriteLayeredTotalColumnOzoneFile(string filename, RadiosondeData radiosondeData, OzonesondeData ozonesondeData)

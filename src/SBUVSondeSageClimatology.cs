@@ -41,9 +41,7 @@ namespace SkySonde_Processor
                 // Months are 1 to 12 here and map to keys 0 to 11.
                 if (month <= 0 || month > 12) throw new Exception("Invalid month for SBUV interpolation: " + month);
                 var duInterpolator = Interpolate.Linear(pressureList, monthToDUVsPressureDict[month - 1]);
-                var interpDU = duInterpolator.Interpolate(pressure);
-
-                return interpDU;
+                return duInterpolator.Interpolate(pressure);
             }
         }
 
@@ -146,8 +144,7 @@ namespace SkySonde_Processor
             if (latitude < table.LatitudeMin) throw new Exception("latitude below matching SBUV table's min latitude");
             if (latitude > table.LatitudeMax) throw new Exception("latitude above matching SBUV table's max latitude");
 
-            double value = table.InterpDU(pressure, month);
-            return value;
+            return table.InterpDU(pressure, month);
         }
     }
 }

@@ -158,12 +158,10 @@ namespace SkySonde_Processor.Controllers {
             return returnValue;
         }
         protected bool OptionsMenuHandler(string name) {
-            bool returnValue = false;
-            return returnValue;
+            return false;
         }
         protected bool AdjustValue(string name, object value) {
-            bool returnValue = false;
-            return returnValue;
+            return false;
         }
         /// <summary>
         /// The default view is the linear backscatter plot.

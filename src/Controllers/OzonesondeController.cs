@@ -1539,8 +1539,7 @@ namespace SkySonde_Processor.Controllers
                 break;
                 case "ozone rh correction":
                 {
-                    double flowrateCorr = (double)value;
-                    ozonesondeData.T100FlowrateRHCorrection = flowrateCorr;
+                    ozonesondeData.T100FlowrateRHCorrection = (double)value;
                     // The new correction goes through a full recalculation. Only the text panel is
                     // rebuilt here; the plot curves are not refreshed.
                     ozonesondeData.RecalculateFromPressureOrAltitudeChange();
@@ -1551,16 +1550,14 @@ namespace SkySonde_Processor.Controllers
                 break;
                 case "Adjust ozone flowrate correction type":
                 {
-                    string corrType = (string)value;
                     // The value is only stored. Nothing is recalculated or redrawn in this case.
-                    ozonesondeData.FlowrateCorrectionType = corrType;
+                    ozonesondeData.FlowrateCorrectionType = (string)value;
                 }
                 break;
                 case "ozonesonde solution":
                 {
-                    String name2 = (string)value;
                     // The value is only stored. Nothing is recalculated or redrawn in this case.
-                    ozonesondeData.SolutionName = name2;
+                    ozonesondeData.SolutionName = (string)value;
                     setProgress(100);
                 }
                 break;
@@ -1679,8 +1676,7 @@ namespace SkySonde_Processor.Controllers
                 break;
 
                 case "Apply 6A Sonde Type Correction":
-                        double corr = (double)value;
-                        ozonesondeData.Ozonesonde6ASondeTypeCorrection = corr;
+                        ozonesondeData.Ozonesonde6ASondeTypeCorrection = (double)value;
                         ozonesondeData.RecalculateFromPressureOrAltitudeChange();
                         displayGUI.GetPlotControl().UpdateCurves();
                         displayGUI.GetPlotControl().UpdateMarkers();

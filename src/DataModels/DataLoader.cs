@@ -1182,8 +1182,7 @@ namespace SkySonde_Processor.DataModels
 
 
                     // Parse first column given special case
-                    double tempTime = double.Parse(splits[0]);
-                    dr.AddField(tempTime);
+                    dr.AddField(double.Parse(splits[0]));
 
 
 
@@ -1383,8 +1382,7 @@ namespace SkySonde_Processor.DataModels
                     List<double> vals = new List<double>();
                     for (int i = 0; i < splits.Length; ++i)
                     {
-                        string val = splits[i];
-                        double data = double.Parse(val);
+                        double data = double.Parse(splits[i]);
                         // Exact matches to any value in the list become NaN in every column,
                         // whatever that column holds.
                         if (missingVals.Contains(data)) data = double.NaN;

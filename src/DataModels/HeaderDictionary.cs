@@ -200,8 +200,7 @@ namespace SkySonde_Processor.DataModels
 
             if (nameIndexDictionary.ContainsKey(newFieldName))
                 throw new System.Exception("New header field name already exists");
-            string curFieldName = headerFieldNames[index];
-            nameIndexDictionary.Remove(curFieldName);
+            nameIndexDictionary.Remove(headerFieldNames[index]);
             if (nameIndexDictionary.ContainsKey(newFieldName))
                 nameIndexDictionary[newFieldName] = index;
             else

@@ -437,8 +437,7 @@ namespace SkySonde_Processor.DataModels
                             // This is the same divider at 20 bits; ADC 262144 gives 49.9e3 / (4.0
                             // - 1) ≈ 16.63 kΩ.
                             resistance = 49.9e3 / ((1048575.0 / adcVal) - 1.0); //1048575 = 1024 * 1024 - 1
-                            double temp = this.hygrometerData.HygroThermistorCalibration.GetTemperature(resistance);
-                            row[this.hygrometerData.FrostpointIndex] = temp;
+                            row[this.hygrometerData.FrostpointIndex] = this.hygrometerData.HygroThermistorCalibration.GetTemperature(resistance);
 
                             break;
 

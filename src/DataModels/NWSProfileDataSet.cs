@@ -173,8 +173,7 @@ namespace SkySonde_Processor.DataModels
             request = BuildSoundingRequest(uwyoCoincidentDateTime.Year, uwyoCoincidentDateTime.Month, uwyoCoincidentDateTime.Day, uwyoCoincidentDateTime.Hour,
                 ClosestSite.ID);
 
-            string uwyoDataString = WebDownloader.DownloadHTTPString(request, 20000);
-            return uwyoDataString;
+            return WebDownloader.DownloadHTTPString(request, 20000);
         }
 
         private class ThreadData

@@ -595,13 +595,11 @@ namespace SkySonde_Processor.DataModels
             {
                 // The whole altitude column is searched, descent rows included, to map the bin
                 // height back to a row index.
-                var closestIndex = ExtraCalculations.FindClosestNumberIndex(dataSet.GetColumnData(AltitudeIndex, 0, dataSet.Count() - 1), firstTrop);
-                FirstTropopauseRowIndex = closestIndex;
+                FirstTropopauseRowIndex = ExtraCalculations.FindClosestNumberIndex(dataSet.GetColumnData(AltitudeIndex, 0, dataSet.Count() - 1), firstTrop);
             }
             if (!double.IsNaN(secondTrop))
             {
-                var closestIndex = ExtraCalculations.FindClosestNumberIndex(dataSet.GetColumnData(AltitudeIndex, 0, dataSet.Count() - 1), secondTrop);
-                SecondTropopauseRowIndex = closestIndex;
+                SecondTropopauseRowIndex = ExtraCalculations.FindClosestNumberIndex(dataSet.GetColumnData(AltitudeIndex, 0, dataSet.Count() - 1), secondTrop);
             }
         }
 
@@ -673,8 +671,7 @@ namespace SkySonde_Processor.DataModels
                     // If within the altitude window below the turn
                     if (gpsAlt >= bottomAlt && gpsAlt <= topAlt)
                     {
-                        var offset = geoAlt - gpsAlt;
-                        offsetList.Add(offset);
+                        offsetList.Add(geoAlt - gpsAlt);
                     }
                 }
 
@@ -2359,8 +2356,7 @@ namespace SkySonde_Processor.DataModels
                     }
                     else
                     {
-                        var asT = interpolationScheme.Interpolate(Math.Log(P));
-                        row[radiosondeData.RadiosondeCorrTemperatureIndex] = asT;
+                        row[radiosondeData.RadiosondeCorrTemperatureIndex] = interpolationScheme.Interpolate(Math.Log(P));
                     }
                 }
                 else

@@ -239,9 +239,7 @@ namespace SkySonde_Processor.DataModels
 
                     climatologyPressure.Add(Convert.ToDouble(p)); // in millibars already
 
-                    double wvmr = Convert.ToDouble(m);
-
-                    climatologyWvmr.Add(wvmr);
+                    climatologyWvmr.Add(Convert.ToDouble(m));
                 }
             }
 
