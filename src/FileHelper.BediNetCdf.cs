@@ -36,11 +36,11 @@ namespace SkySonde_Processor
             // 100 km / 0.25 km gives 400 bins, each 250 m deep.
             Int32 numBins = (Int32)(100.0 / baseAltStepKm);
             List<List<double>> outputLEVL100;
-            List<List<double>> outputLEVL100_Counts;
+            List<List<double>> outputLEVL100AscentDescent;
             int iOut;
             int maxJOut;
             List<GoodLimit> outputGoodLimits;
-            PerformL100LEVBinning(radiosondeData, ozonesondeData, null, baseAltStepKm, out outputLEVL100, out outputLEVL100_Counts, out iOut, out maxJOut, out outputGoodLimits);
+            PerformL100LEVBinning(radiosondeData, ozonesondeData, null, baseAltStepKm, out outputLEVL100, out outputLEVL100AscentDescent, out iOut, out maxJOut, out outputGoodLimits);
 
             List<Double> averages1, averages2, averages_angles, averages5, averages6;
             List<Double> averages7 = null;
@@ -105,7 +105,7 @@ namespace SkySonde_Processor
                 if (lev1OriginalI >= outputLEVL100.Count)
                     throw new Exception("Altitude/bin mismatch after LEV/L100 binning for bedi netcdf");
                 List<double> column = outputLEVL100[lev1OriginalI];
-                List<double> columnCounts = outputLEVL100_Counts[lev1OriginalI];
+                List<double> columnAscentDescent = outputLEVL100AscentDescent[lev1OriginalI];
 
                 // Only bins where both column 0 and column 1 are numbers are written. Every list
                 // below is filled inside this branch, so they all keep the same length, which the
@@ -135,7 +135,7 @@ namespace SkySonde_Processor
 
                     }
                     if (bediFileType == BEDIFileType.WATER)
-                        L100_h2oVmr.Add(columnCounts[hygrometerData.WaterVaporMixingRatioIndex]);
+                        L100_h2oVmr.Add(columnAscentDescent[hygrometerData.WaterVaporMixingRatioIndex]);
 
                     // This counts seconds from midnight UTC of the launch day, so it can pass
                     // 86400 on a flight that crosses midnight. dt then rolls into the next day,

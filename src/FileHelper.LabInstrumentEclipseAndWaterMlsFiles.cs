@@ -544,9 +544,9 @@ namespace SkySonde_Processor
                 || !(mlsDataSet.MLSProfileLatitudeList.Count == mlsDataSet.NumMLSProfiles))
                 throw new Exception("Invalid MLS meta data counts for file output");
 
-            bool isFPH = false;
+            bool isCFH = false;
             if (hygrometerNumber.ToLower().Contains("l"))
-                isFPH = true;
+                isCFH = true;
 
             FileStream fs = new FileStream(filename, FileMode.Create, FileAccess.Write);
             StreamWriter sw = new StreamWriter(fs);
@@ -562,7 +562,7 @@ namespace SkySonde_Processor
             sw.WriteLine("station longitude [deg], {0:0.000000}", stationLon);
             string originalFileSource = new FileInfo(originalLoadedFilename).Name;
             sw.WriteLine("original file source, {0}", originalFileSource);
-            sw.WriteLine("hygrometer type, {0}", isFPH ? "CFH" : "FPH");
+            sw.WriteLine("hygrometer type, {0}", isCFH ? "CFH" : "FPH");
             sw.WriteLine("hygrometer number, {0}", hygrometerNumber);
             sw.WriteLine("total column water [mm], {0:0.00}", hygrometerTotalColumnWater);
             sw.WriteLine("mls latitude window [+/- deg], {0:0.00}", Properties.Settings.Default.mlsCoincidenceDegLat);
