@@ -116,7 +116,7 @@ namespace SkySonde_Processor.Tests
             return Path.Combine(FlightHarness.OutputDir, name);
         }
 
-        // ---- The batch window (issue 6) ----
+        // ---- The batch window ----
 
         /// <summary>
         /// Pump efficiency, Oltmans terms and flowrate climatology chosen in the window's dialogs
@@ -286,7 +286,7 @@ namespace SkySonde_Processor.Tests
             });
         }
 
-        // ---- The controllers' dialogs (issue 7) ----
+        // ---- The controllers' dialogs ----
 
         [Fact]
         public void PressureSourceChangeMovesThePressureColumn()
