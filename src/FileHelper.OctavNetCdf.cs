@@ -80,8 +80,8 @@ namespace SkySonde_Processor
             // the same count and resolution, so that bin i lines up across all lists.
             double resolution = 0.1;
             int num_bins = (int)(100 / resolution);
-            List<List<double>> binList, binCounts;
-            BinAverageData(ds, limits, out binList, out binCounts, num_bins, radiosondeData.AltitudeIndex, resolution, ds.TurnIndex);
+            List<List<double>> binList, binAverageAltitudes;
+            BinAverageData(ds, limits, out binList, out binAverageAltitudes, num_bins, radiosondeData.AltitudeIndex, resolution, ds.TurnIndex);
 
             // GPS only columns
             List<double> altitudeBin = null;

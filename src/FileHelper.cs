@@ -540,14 +540,14 @@ namespace SkySonde_Processor
             double layer11StartIndex = 0;
             double layer11Count = 0;
 
-            double layer1_8PressureLast = -1; //Ozone partial pressure at end of current bin. (Or beginning of next).
-            double layer9PressureLast = -1; //Ozone partial pressure at end of current bin. (Or beginning of next).
-            double layer10PressureLast = -1; //Ozone partial pressure at end of current bin. (Or beginning of next).
-            double layer11PressureLast = -1; //Ozone partial pressure at end of current bin. (Or beginning of next).
-            double layer1_8TotalColumnLast = -1; //Air pressure at end of current bin. (Or beginning of next).
-            double layer9TotalColumnLast = -1; //Air pressure at end of current bin. (Or beginning of next).
-            double layer10TotalColumnLast = -1; //Air pressure at end of current bin. (Or beginning of next).
-            double layer11TotalColumnLast = -1; //Air pressure at end of current bin. (Or beginning of next).
+            double layer1_8O3PressureLast = -1; //Ozone partial pressure at end of current bin. (Or beginning of next).
+            double layer9O3PressureLast = -1; //Ozone partial pressure at end of current bin. (Or beginning of next).
+            double layer10O3PressureLast = -1; //Ozone partial pressure at end of current bin. (Or beginning of next).
+            double layer11O3PressureLast = -1; //Ozone partial pressure at end of current bin. (Or beginning of next).
+            double layer1_8AirPressureLast = -1; //Air pressure at end of current bin. (Or beginning of next).
+            double layer9AirPressureLast = -1; //Air pressure at end of current bin. (Or beginning of next).
+            double layer10AirPressureLast = -1; //Air pressure at end of current bin. (Or beginning of next).
+            double layer11AirPressureLast = -1; //Air pressure at end of current bin. (Or beginning of next).
 
             List<double> pressureList = slicedDataSet.GetColumnData(radiosondeData.PressureIndex, slicedDataSet.LaunchIndex, slicedDataSet.TurnIndex, true);
             List<double> o3PressureList = slicedDataSet.GetColumnData(ozonesondeData.OzonePressureIndex, slicedDataSet.LaunchIndex, slicedDataSet.TurnIndex, true);
@@ -591,7 +591,7 @@ namespace SkySonde_Processor
             Array.Sort(uniquePressureArray, uniqueO3PressureArray);
             List<double> sortedUniquePressureList = uniquePressureArray.Cast<double>().ToList();
             List<double> sortedUniqueO3PressureList = uniqueO3PressureArray.Cast<double>().ToList();
-            IInterpolation c = MathNet.Numerics.Interpolate.CubicSplineRobust(sortedUniquePressureList, sortedUniqueO3PressureList);
+            IInterpolation o3PressureSpline = MathNet.Numerics.Interpolate.CubicSplineRobust(sortedUniquePressureList, sortedUniqueO3PressureList);
 
             int layer11StopIndex = -1;//row where the pressures get low enough to end layer 11
 
@@ -606,22 +606,22 @@ namespace SkySonde_Processor
                 // The layer ranges do not overlap, so each row is added to at most one layer.
                 if (pressure <= 1013 && pressure > 25.45)
                 {
-                    if (layer1_8PressureLast < 0)
+                    if (layer1_8O3PressureLast < 0)
                     {
                         // Layer 1_8 starts at the surface pressure, not at the first row, with its
                         // ozone value taken from the spline. Rows above 1013 are never added.
-                        layer1_8PressureLast = c.Interpolate(radiosondeData.SurfacePressure);
-                        layer1_8TotalColumnLast = radiosondeData.SurfacePressure;
+                        layer1_8O3PressureLast = o3PressureSpline.Interpolate(radiosondeData.SurfacePressure);
+                        layer1_8AirPressureLast = radiosondeData.SurfacePressure;
                         layer8StartIndex = i;
                         dobson_1_8 = 0;
                     }
                     // Each step adds ln(previous pressure / pressure) times the mean of the two
                     // ozone partial pressures times 7.8959. For example, going from 30 to 29 with
                     // a mean partial pressure of 10 adds about 2.677.
-                    dobson_1_8 += Math.Log(layer1_8TotalColumnLast / pressure) * ((o3Pressure + layer1_8PressureLast) / 2.0) * 7.8959; //OS Style.
+                    dobson_1_8 += Math.Log(layer1_8AirPressureLast / pressure) * ((o3Pressure + layer1_8O3PressureLast) / 2.0) * 7.8959; //OS Style.
                     layer8Count++;
-                    layer1_8PressureLast = o3Pressure;
-                    layer1_8TotalColumnLast = pressure;
+                    layer1_8O3PressureLast = o3Pressure;
+                    layer1_8AirPressureLast = pressure;
                 }
                 if (pressure <= 25.45 && pressure > 16.06)
                 {
@@ -630,7 +630,7 @@ namespace SkySonde_Processor
                     // step up to the exact edge 25.45 is added, using the spline value at the
                     // edge. For example, 180 rows used over a span of 200 gives 90%, which is
                     // kept, while 179 gives 89.5%, which is rejected.
-                    if (layer9PressureLast < 0)
+                    if (layer9O3PressureLast < 0)
                     {
                         double layer8RowSpan = i - layer8StartIndex;
                         if ((layer8Count / layer8RowSpan) * 100 < 90)
@@ -640,21 +640,21 @@ namespace SkySonde_Processor
                         }
                         else
                         {
-                            dobson_1_8 += Math.Log(layer1_8TotalColumnLast / 25.45) * ((c.Interpolate(25.45) + layer1_8PressureLast) / 2.0) * 7.8959;
+                            dobson_1_8 += Math.Log(layer1_8AirPressureLast / 25.45) * ((o3PressureSpline.Interpolate(25.45) + layer1_8O3PressureLast) / 2.0) * 7.8959;
                         }
-                        layer9PressureLast = c.Interpolate(25.45);
-                        layer9TotalColumnLast = 25.45;
+                        layer9O3PressureLast = o3PressureSpline.Interpolate(25.45);
+                        layer9AirPressureLast = 25.45;
                         layer9StartIndex = i;
                         dobson_9 = 0;
                     }
-                    dobson_9 += Math.Log(layer9TotalColumnLast / pressure) * ((o3Pressure + layer9PressureLast) / 2.0) * 7.8959;//OS style.
+                    dobson_9 += Math.Log(layer9AirPressureLast / pressure) * ((o3Pressure + layer9O3PressureLast) / 2.0) * 7.8959;//OS style.
                     layer9Count++;
-                    layer9PressureLast = o3Pressure;
-                    layer9TotalColumnLast = pressure;
+                    layer9O3PressureLast = o3Pressure;
+                    layer9AirPressureLast = pressure;
                 }
                 if (pressure <= 16.06 && pressure > 10.13)
                 {
-                    if (layer10PressureLast < 0)
+                    if (layer10O3PressureLast < 0)
                     {
                         double layer9RowSpan = i - layer9StartIndex;
                         if ((layer9Count / layer9RowSpan) * 100 < 90)
@@ -664,21 +664,21 @@ namespace SkySonde_Processor
                         }
                         else
                         {
-                            dobson_9 += Math.Log(layer9TotalColumnLast / 16.06) * ((c.Interpolate(16.06) + layer9PressureLast) / 2.0) * 7.8959;
+                            dobson_9 += Math.Log(layer9AirPressureLast / 16.06) * ((o3PressureSpline.Interpolate(16.06) + layer9O3PressureLast) / 2.0) * 7.8959;
                         }
-                        layer10PressureLast = c.Interpolate(16.06);
-                        layer10TotalColumnLast = 16.06;
+                        layer10O3PressureLast = o3PressureSpline.Interpolate(16.06);
+                        layer10AirPressureLast = 16.06;
                         layer10StartIndex = i;
                         dobson_10 = 0;
                     }
-                    dobson_10 += Math.Log(layer10TotalColumnLast / pressure) * ((o3Pressure + layer10PressureLast) / 2.0) * 7.8959;//OS style.
+                    dobson_10 += Math.Log(layer10AirPressureLast / pressure) * ((o3Pressure + layer10O3PressureLast) / 2.0) * 7.8959;//OS style.
                     layer10Count++;
-                    layer10PressureLast = o3Pressure;
-                    layer10TotalColumnLast = pressure;
+                    layer10O3PressureLast = o3Pressure;
+                    layer10AirPressureLast = pressure;
                 }
                 if (pressure <= 10.13 && pressure > 6.393)
                 {
-                    if (layer11PressureLast < 0)
+                    if (layer11O3PressureLast < 0)
                     {
                         double layer10RowSpan = i - layer10StartIndex;
                         if ((layer10Count / layer10RowSpan) * 100 < 90)
@@ -688,17 +688,17 @@ namespace SkySonde_Processor
                         }
                         else
                         {
-                            dobson_10 += Math.Log(layer10TotalColumnLast / 10.13) * ((c.Interpolate(10.13) + layer10PressureLast) / 2.0) * 7.8959;
+                            dobson_10 += Math.Log(layer10AirPressureLast / 10.13) * ((o3PressureSpline.Interpolate(10.13) + layer10O3PressureLast) / 2.0) * 7.8959;
                         }
-                        layer11PressureLast = c.Interpolate(10.13);
-                        layer11TotalColumnLast = 10.13;
+                        layer11O3PressureLast = o3PressureSpline.Interpolate(10.13);
+                        layer11AirPressureLast = 10.13;
                         layer11StartIndex = i;
                         dobson_11 = 0;
                     }
-                    dobson_11 += Math.Log(layer11TotalColumnLast / pressure) * ((o3Pressure + layer11PressureLast) / 2.0) * 7.8959;//OS style.
+                    dobson_11 += Math.Log(layer11AirPressureLast / pressure) * ((o3Pressure + layer11O3PressureLast) / 2.0) * 7.8959;//OS style.
                     layer11Count++;
-                    layer11PressureLast = o3Pressure;
-                    layer11TotalColumnLast = pressure;
+                    layer11O3PressureLast = o3Pressure;
+                    layer11AirPressureLast = pressure;
                 }
                 // This records only the first row at or below the top of layer 11.
                 if (pressure <= 6.393 && layer11StopIndex < 0)

@@ -94,10 +94,10 @@ namespace SkySonde_Processor
 
 				firstAltitude = firstAltitude.Next;
 				lastAltitude = lastAltitude.Next;
-				double originalAbsoluteAltitudeDifference = Math.Abs(lastAltitude.Value - firstAltitude.Value);
+				double fourthAbsoluteAltitudeDifference = Math.Abs(lastAltitude.Value - firstAltitude.Value);
 
 				if ((firstAbsoluteAltitudeDifference >= 30.0) && (secondAbsoluteAltitudeDifference >= 30.0) &&
-					(thirdAbsoluteAltitudeDifference >= 30.0) && (originalAbsoluteAltitudeDifference >= 30.0))
+					(thirdAbsoluteAltitudeDifference >= 30.0) && (fourthAbsoluteAltitudeDifference >= 30.0))
 				{
 					this.reasonForFlightModeSwitch = "altitude difference at " + currentUTCDateTime.ToLongTimeString();
 					this.statusText = "Switching to flight mode (from altitude difference) at " + currentUTCDateTime.ToShortTimeString();

@@ -511,17 +511,17 @@ namespace SkySonde_Processor
         /// </summary>
         public void SetXScaleSymmetricMax()
         {
-            double scaleMinabs = Math.Abs(zedGraphControl1.GraphPane.XAxis.Scale.Max);
-            double scaleMaxabs = Math.Abs(zedGraphControl1.GraphPane.XAxis.Scale.Min);
+            double scaleMaxAbs = Math.Abs(zedGraphControl1.GraphPane.XAxis.Scale.Max);
+            double scaleMinAbs = Math.Abs(zedGraphControl1.GraphPane.XAxis.Scale.Min);
 
-            double sca = 0;
-            if (scaleMinabs > scaleMaxabs)
-                sca = scaleMinabs;
+            double largerMagnitude = 0;
+            if (scaleMaxAbs > scaleMinAbs)
+                largerMagnitude = scaleMaxAbs;
             else
-                sca = scaleMaxabs;
+                largerMagnitude = scaleMinAbs;
 
-            zedGraphControl1.GraphPane.XAxis.Scale.Min = -(sca);
-            zedGraphControl1.GraphPane.XAxis.Scale.Max = sca;
+            zedGraphControl1.GraphPane.XAxis.Scale.Min = -(largerMagnitude);
+            zedGraphControl1.GraphPane.XAxis.Scale.Max = largerMagnitude;
 
             return;
         }
@@ -837,11 +837,11 @@ namespace SkySonde_Processor
         {
             if (!Double.IsNaN(previousXDown) && !Double.IsNaN(previousYDown) && !Double.IsNaN(previousXUp) && !Double.IsNaN(previousYUp))
             {
-                bool flagAsBad = true;
+                bool flagGood = true;
                 if (this.dragMode == DragMode.FLAG_GOOD)
-                    flagAsBad = false;
+                    flagGood = false;
 
-                FlagDataInBox(previousXDown, previousYDown, previousXUp, previousYUp, flagAsBad);
+                FlagDataInBox(previousXDown, previousYDown, previousXUp, previousYUp, flagGood);
 
                 return true;
             }

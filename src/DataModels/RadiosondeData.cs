@@ -438,13 +438,13 @@ namespace SkySonde_Processor.DataModels
             // 0.75 km bins: (int)(100 / 0.75) = 133 bins, covering up to 99.75 km. The last
             // argument limits averaging to rows up to the turn.
             int numBins = (int)(100 / binSize);
-            FileHelper.BinAverageData(dataSet, goodLimitsList, out var outAvgData, out var outMinAlts, numBins, AltitudeIndex, binSize, dataSet.TurnIndex);
+            FileHelper.BinAverageData(dataSet, goodLimitsList, out var outAvgData, out var outAvgAlts, numBins, AltitudeIndex, binSize, dataSet.TurnIndex);
 
             // Convert to format that is easier to operate on (avgAlt, avgTemp)
             for (int i = 0; i < outAvgData.Count(); i++)
             {
-                var minAlt = outMinAlts[i][AltitudeIndex];
-                if (double.IsNaN(minAlt)) continue;
+                var avgAlt = outAvgAlts[i][AltitudeIndex];
+                if (double.IsNaN(avgAlt)) continue;
 
                 var avgTemp = outAvgData[i][RadiosondeCorrTemperatureIndex];
                 if (double.IsNaN(avgTemp)) continue;
@@ -458,9 +458,9 @@ namespace SkySonde_Processor.DataModels
 
 
             // Find index closest to 5 km
-            var twentyfiveIndex = ExtraCalculations.FindClosestNumberIndex(altList, 5);
+            var fiveKmIndex = ExtraCalculations.FindClosestNumberIndex(altList, 5);
             // With no bin near 5 km, both tropopause indices stay -1.
-            if (twentyfiveIndex < 0)
+            if (fiveKmIndex < 0)
             {
                 ErrorStatusHandler.ReportStatusErrorMessage("Cannot find 5 km point for tropopause calculation");
                 return;
@@ -471,7 +471,7 @@ namespace SkySonde_Processor.DataModels
             secondTropSearchRange = (int)(1 / binSize);
 
             // Search first for trop
-            for (int i = twentyfiveIndex; i < altList.Count() - 1; i++)
+            for (int i = fiveKmIndex; i < altList.Count() - 1; i++)
             {
 
                 var iAlt = altList[i];
