@@ -295,11 +295,11 @@ namespace SkySonde_Processor.DataModels
 				if (this.TotalOzoneStopRowIndex < 0 || this.TotalOzoneStopRowIndex >= this.dataSet.Count)
 					throw new Exception("No total ozone stop row index setup for total column ozone retrieval");
 
-				double i999 = ExtraCalculations.FirstGoodValue(this.dataSet, this.TotalOzoneStopRowIndex, this.radiosondeData.PressureIndex, true);
+				double stopRowPressure = ExtraCalculations.FirstGoodValue(this.dataSet, this.TotalOzoneStopRowIndex, this.radiosondeData.PressureIndex, true);
 				// Returns NaN when the stop row's pressure exceeds 32 hPa, i.e. when integration
 				// ended below that level. It throws when the column index or the stop row is not
 				// set up.
-				if (i999 > 32.0)
+				if (stopRowPressure > 32.0)
 					return double.NaN;
 
 				return ExtraCalculations.FirstGoodValue(this.dataSet, this.TotalOzoneStopRowIndex, this.TotalColumnOzoneIndex, false);
@@ -317,8 +317,8 @@ namespace SkySonde_Processor.DataModels
 					throw new Exception("No total ozone stop row index setup for total column ozone retrieval");
 
 				// Same 32 hPa cutoff and preconditions as the column without residual.
-				double i999 = ExtraCalculations.FirstGoodValue(this.dataSet, this.TotalOzoneStopRowIndex, this.radiosondeData.PressureIndex, true);
-				if (i999 > 32.0)
+				double stopRowPressure = ExtraCalculations.FirstGoodValue(this.dataSet, this.TotalOzoneStopRowIndex, this.radiosondeData.PressureIndex, true);
+				if (stopRowPressure > 32.0)
 					return double.NaN;
 
 				return ExtraCalculations.FirstGoodValue(this.dataSet, this.TotalOzoneStopRowIndex, this.TotalColumnOzoneWithExtrapolationIndex, false);
@@ -336,8 +336,8 @@ namespace SkySonde_Processor.DataModels
 					throw new Exception("No total ozone stop row index setup for total column ozone retrieval");
 
 				// Same 32 hPa cutoff and preconditions as the column without residual.
-				double i999 = ExtraCalculations.FirstGoodValue(this.dataSet, this.TotalOzoneStopRowIndex, this.radiosondeData.PressureIndex, true);
-				if (i999 > 32.0)
+				double stopRowPressure = ExtraCalculations.FirstGoodValue(this.dataSet, this.TotalOzoneStopRowIndex, this.radiosondeData.PressureIndex, true);
+				if (stopRowPressure > 32.0)
 					return double.NaN;
 
 				return ExtraCalculations.FirstGoodValue(this.dataSet, this.TotalOzoneStopRowIndex, this.TotalColumnOzoneSBUVIndex, false);
@@ -925,15 +925,15 @@ namespace SkySonde_Processor.DataModels
 				// includes the current row and stops before the first row 30 s or more earlier.
 				// The forward pass also adds the first row 30 s or more later before stopping.
 				// Column values are divided by 1000 before averaging.
-				double totalRows = 0.0;
+				double columnOzoneSum = 0.0;
 				int numRows = 0;
 				TimeSpan diff;
 				do // while (diff.TotalSeconds < 30.0);
 					{
-					double row = dataSet[index][ozonesondeData.TotalColumnOzoneIndex, false, true];
-					if (!double.IsNaN(row))
+					double columnOzone = dataSet[index][ozonesondeData.TotalColumnOzoneIndex, false, true];
+					if (!double.IsNaN(columnOzone))
 						{
-						totalRows += (row / 1000.0);
+						columnOzoneSum += (columnOzone / 1000.0);
 						++numRows;
 						}
 
@@ -950,10 +950,10 @@ namespace SkySonde_Processor.DataModels
 					++index;
 					if (index < dataSet.Count)
 						{
-						double row = dataSet[index][ozonesondeData.TotalColumnOzoneIndex, false, true];
-						if (!double.IsNaN(row))
+						double columnOzone = dataSet[index][ozonesondeData.TotalColumnOzoneIndex, false, true];
+						if (!double.IsNaN(columnOzone))
 							{
-							totalRows += (row / 1000.0);
+							columnOzoneSum += (columnOzone / 1000.0);
 							++numRows;
 							}
 						}
@@ -963,7 +963,7 @@ namespace SkySonde_Processor.DataModels
 					diff = dataSet[index].DateTime - currentTime;
 					} while (diff.TotalSeconds < 30.0);
 
-				double avgColumnOzone = totalRows / numRows;
+				double avgColumnOzone = columnOzoneSum / numRows;
 
 				// Factor = A - B * (mean column / 1000). Example: A = 1.0, B = 0.4, mean column
 				// 250 DU gives 1.0 - 0.4 * 0.25 = 0.90, so ozone pressure is scaled by 0.90. If no
@@ -1420,7 +1420,7 @@ namespace SkySonde_Processor.DataModels
 					#endregion
 					// Pump Temperature Efficiency Correction
 					double uTPumpCorr = double.NaN;
-					double temporaryPumpTemp = row[ozonesondeData.PumpTemperatureIndex] + 273.15;
+					double pumpTemperatureKelvin = row[ozonesondeData.PumpTemperatureIndex] + 273.15;
 					if (ozonesondeData.PumpTemperatureCorrectionApplied)
 						{
 						if (ozonesondeType == "2A" || ozonesondeType == "3A" || ozonesondeType == "4A" || ozonesondeType == "1A")
@@ -1434,7 +1434,7 @@ namespace SkySonde_Processor.DataModels
 						else
 							uTPumpCorr = 0.0;
 						}
-					double corrT = uTPumpCorr / temporaryPumpTemp;
+					double corrT = uTPumpCorr / pumpTemperatureKelvin;
 					#region uTpump = 0.5/Tp
 					double uTpump;
 					if (ozonesondeType == "2A" || ozonesondeType == "3A" || ozonesondeType == "4A" || ozonesondeType == "1A")
@@ -1446,8 +1446,8 @@ namespace SkySonde_Processor.DataModels
 						uTpump = 0.5;
 						}
 					#endregion
-					double uTpumpPumpCorr = uTpump / temporaryPumpTemp;
-					double uPumpCorr = 0.5 / temporaryPumpTemp;
+					double uTpumpPumpCorr = uTpump / pumpTemperatureKelvin;
+					double uPumpCorr = 0.5 / pumpTemperatureKelvin;
 					#region uTPumpCorr = SQRT [ (uPumpCorr)^2 + (corrT)^2 + (uTpumpPumpCorr)^2 ]
 					// Example for a 2A sonde at 300 K: (1² + 1² + 0.5²) / 300² gives √ = 1.5 / 300
 					// = 0.5 %. Types other than 1A–5A get corrT = 0.
@@ -1473,13 +1473,13 @@ namespace SkySonde_Processor.DataModels
 							throw new Exception("Invalid flowrate correction type " + ozonesondeData.FlowrateCorrectionType + " for o3 uncert");
 						}
 					#endregion
-					List<double> exponents = new List<double> { 300, 100, 50, 30, 20, 10, 7, 5 };
+					List<double> pressures = new List<double> { 300, 100, 50, 30, 20, 10, 7, 5 };
 					List<double> uWPEff = new List<double> { 0.0, 0.011, 0.012, 0.015, 0.018, 0.020, 0.025, 0.030 };
 					if (ozonesondeType == "1A" || ozonesondeType == "3A")
 						{
 						uWPEff = new List<double> { 0.0, 0.022, 0.024, 0.030, 0.036, 0.040, 0.050, 0.060 };
 						}
-					var interpPEff = MathNet.Numerics.Interpolate.Linear(exponents, uWPEff);
+					var interpPEff = MathNet.Numerics.Interpolate.Linear(pressures, uWPEff);
 
 					double uWPEffNum;
 					// Pump-efficiency uncertainty is 0 at or above 300 hPa and the last table
