@@ -314,8 +314,8 @@ namespace SkySonde_Processor.DataModels
                 ozonePumpCurrentIndex = Data.HeaderDict.AddHeaderField(OzonesondeHeaderNames.OzonePumpCurrentStrings[0], "[mA]", DataRow.FlagType.OZONE_FLAG);
                 ozoneBatteryVoltageIndex = Data.HeaderDict.AddHeaderField(OzonesondeHeaderNames.OzoneBatteryStrings[0], "[V]", DataRow.FlagType.OZONE_FLAG);
                 ozonePumpMotorRPMIndex = Data.HeaderDict.AddHeaderField(OzonesondeHeaderNames.OzonePumpMotorRPMStrings[0], "[RPM]", DataRow.FlagType.OZONE_FLAG);
-                string ballastC = Data.DescriptionDict.ValueOf(OzonesondeDescriptionNames.BackgroundCurrentStrings, true);
-                Data.DescriptionDict.AddDescriptionPair(OzonesondeDescriptionNames.CellBackgroundIB2Strings[0], ballastC);
+                string backgroundCurrent = Data.DescriptionDict.ValueOf(OzonesondeDescriptionNames.BackgroundCurrentStrings, true);
+                Data.DescriptionDict.AddDescriptionPair(OzonesondeDescriptionNames.CellBackgroundIB2Strings[0], backgroundCurrent);
                 Data.DescriptionDict.AddDescriptionPair(OzonesondeDescriptionNames.FlowrateCorrectionTypeStrings[0], "measured");
             }
 
@@ -386,7 +386,7 @@ namespace SkySonde_Processor.DataModels
                 }
             }
 
-	        cobaldAttached = ExtraCalculations.ContainsXDATAInstrumentPacket(HYGRO_PRESSURE_SENSOR_TEMPERATURE_OFFSET, sr);
+	        cobaldAttached = ExtraCalculations.ContainsXDATAInstrumentPacket(PACKET_XDATA_COBALD, sr);
 	        if (cobaldAttached)
 	        {
 		        cobaldSondeNumberIndex = Data.HeaderDict.AddHeaderField(CobaldHeaderNames.CobaldSondeNumberStrings[0], "[]", DataRow.FlagType.COBALD_FLAG);
@@ -575,7 +575,7 @@ namespace SkySonde_Processor.DataModels
                     // every packet is dropped.
                     if (!multipleOzonesondesAttached || (daisyChainNumber == ozonesondeDaisyChainIndex))
                     {
-                        if (dataPacketType == PACKET_XDATA_OZONE_X1 && packet.Length == HYGRO_SIZE)
+                        if (dataPacketType == PACKET_XDATA_OZONE_X1 && packet.Length == OZONE_X1_SIZE * 2)
                         {
                             double ozoneCellCurrentuA = (short)ExtraCalculations.IntFromMSBHexString(packet.Substring(10, 4));
                             ozoneCellCurrentuA /= 1e3;
@@ -599,8 +599,8 @@ namespace SkySonde_Processor.DataModels
                             // 2N + 10 characters long. For example, N = 8 gives 26, N = 25 gives
                             // 60, N = 13 gives 36 and N = 15 gives 40. A packet must match both
                             // the fixed length and this count before any field is read.
-                            int size3 = 2 * ExtraCalculations.IntFromMSBHexString(packet.Substring(XDATA_NUM_BYTES_OFFSET * 2, XDATA_NUM_BYTES_SIZE * 2)) + 10;
-                            if (packet.Length == size3)
+                            int expectedHexLength = 2 * ExtraCalculations.IntFromMSBHexString(packet.Substring(XDATA_NUM_BYTES_OFFSET * 2, XDATA_NUM_BYTES_SIZE * 2)) + 10;
+                            if (packet.Length == expectedHexLength)
                             {
                                 // The cast to short gives a signed 16-bit value, which is divided
                                 // by 1000. For example, 0x1388 gives 5.000 and 0xFC18 gives
@@ -651,8 +651,8 @@ namespace SkySonde_Processor.DataModels
                             // layout.
                             if (packet.Length == 60)
                             {
-                                int size3 = 2 * ExtraCalculations.IntFromMSBHexString(packet.Substring(XDATA_NUM_BYTES_OFFSET * 2, XDATA_NUM_BYTES_SIZE * 2)) + 10;
-                                if (packet.Length == size3)
+                                int expectedHexLength = 2 * ExtraCalculations.IntFromMSBHexString(packet.Substring(XDATA_NUM_BYTES_OFFSET * 2, XDATA_NUM_BYTES_SIZE * 2)) + 10;
+                                if (packet.Length == expectedHexLength)
                                 {
                                     #region 2010 hygro firmware
                                     double frostCoverageADC = ExtraCalculations.IntFromMSBHexString(packet.Substring(FROST_COVERAGE_OFFSET * 2, FROST_COVERAGE_SIZE * 2));
@@ -663,10 +663,10 @@ namespace SkySonde_Processor.DataModels
                                     double opticsBlockTempADC = ExtraCalculations.IntFromMSBHexString(packet.Substring(OPTICS_BLOCK_TEMPERATURE_OFFSET * 2, OPTICS_BLOCK_TEMPERATURE_SIZE * 2));
                                     int opticsBlockHeatPWM = ExtraCalculations.IntFromMSBHexString(packet.Substring(OPTICS_BLOCK_HEAT_OFFSET * 2, OPTICS_BLOCK_HEAT_SIZE * 2));
                                     int mirrorHeatPWM = ExtraCalculations.IntFromMSBHexString(packet.Substring(MIRROR_HEAT_OFFSET * 2, MIRROR_HEAT_SIZE * 2));
-                                    double radiosondePressureMb = ExtraCalculations.IntFromMSBHexString(packet.Substring(HYGRO_PRESSURE_OFFSET * 2, HYGRO_PRESSURE_SIZE * 2));
+                                    double hygroPressureMb = ExtraCalculations.IntFromMSBHexString(packet.Substring(HYGRO_PRESSURE_OFFSET * 2, HYGRO_PRESSURE_SIZE * 2));
                                     // The value is divided by 10. For example, 0x2710 gives 1000.0
                                     // mb.
-                                    radiosondePressureMb /= 10.0;
+                                    hygroPressureMb /= 10.0;
                                     double hygroPressureSensorTemperatureC = (short)ExtraCalculations.IntFromMSBHexString(packet.Substring(HYGRO_PRESSURE_SENSOR_TEMPERATURE_OFFSET * 2, HYGRO_PRESSURE_SENSOR_TEMPERATURE_SIZE * 2));
                                     hygroPressureSensorTemperatureC /= 10.0;
                                     // The cast to sbyte makes the single byte signed. For example,
@@ -676,13 +676,13 @@ namespace SkySonde_Processor.DataModels
                                     batteryVoltage /= 10.0;
 
                                     // The standard Steinhart–Hart form, 1/(A + B·ln R + C·ln³R),
-                                    // takes the intermediate value as a resistance whatever its
-                                    // name, and subtracting 273.16 gives °C. At a mid-scale ADC of
+                                    // takes the intermediate value as a resistance, and
+                                    // subtracting 273.16 gives °C. At a mid-scale ADC of
                                     // 32768, R ≈ 8200, ln R ≈ 9.012, and the result is ≈ 303.4 K ≈
                                     // 30.2 °C. An ADC of 0 or 65535 yields -273.16 rather than an
                                     // exception.
-                                    double opticsBlockTemperatureInKelvin = 8200.0 * opticsBlockTempADC / (65535.0 - opticsBlockTempADC);
-                                    double opticsBlockTemperatureInCelsius = 1 / (0.0007 + 0.00028 * Log(opticsBlockTemperatureInKelvin) + 0.0000000993007 * Math.Pow(Log(opticsBlockTemperatureInKelvin), 3)) - 273.16;
+                                    double opticsThermistorResistance = 8200.0 * opticsBlockTempADC / (65535.0 - opticsBlockTempADC);
+                                    double opticsBlockTemperatureInCelsius = 1 / (0.0007 + 0.00028 * Log(opticsThermistorResistance) + 0.0000000993007 * Math.Pow(Log(opticsThermistorResistance), 3)) - 273.16;
                                     #endregion
 
                                     #region store data in output array
@@ -695,7 +695,7 @@ namespace SkySonde_Processor.DataModels
                                     rowData[hygroOpticsTempIndex] = opticsBlockTemperatureInCelsius;
                                     rowData[hygroOpticsHeatIndex] = opticsBlockHeatPWM;
                                     rowData[hygroMirrorHeatIndex] = mirrorHeatPWM;
-                                    rowData[hygroPressureIndex] = radiosondePressureMb;
+                                    rowData[hygroPressureIndex] = hygroPressureMb;
                                     rowData[hygroPTempIndex] = hygroPressureSensorTemperatureC;
                                     rowData[hygroAVRAverageFrostpointIndex] = averageFrostPoint;
                                     rowData[hygroBatteryVoltageIndex] = batteryVoltage;
@@ -767,9 +767,9 @@ namespace SkySonde_Processor.DataModels
                                 // 49900 / (5 / v − 1). For example, ADC 32768 gives v ≈ 0.579 and
                                 // R ≈ 6535, and the result then goes through the same
                                 // Steinhart–Hart step.
-                                double opticsBlockTemperatureInKelvin = opticsBlockTempADC/65535.0*1.158;
-                                opticsBlockTemperatureInKelvin = 49900.0/(5/opticsBlockTemperatureInKelvin-1);
-                                double opticsBlockTemperatureInCelsius = 1 / (0.0007 + 0.00028 * Log(opticsBlockTemperatureInKelvin) + 0.0000000993007 * Math.Pow(Log(opticsBlockTemperatureInKelvin), 3)) - 273.16;
+                                double opticsThermistorResistance = opticsBlockTempADC/65535.0*1.158;
+                                opticsThermistorResistance = 49900.0/(5/opticsThermistorResistance-1);
+                                double opticsBlockTemperatureInCelsius = 1 / (0.0007 + 0.00028 * Log(opticsThermistorResistance) + 0.0000000993007 * Math.Pow(Log(opticsThermistorResistance), 3)) - 273.16;
 
 
 
@@ -815,8 +815,8 @@ namespace SkySonde_Processor.DataModels
                             // rowData and go out with the next row that is added.
                             if (packet.Length == 36)
                             {
-                                int size3 = 2 * ExtraCalculations.IntFromMSBHexString(packet.Substring(XDATA_NUM_BYTES_OFFSET * 2, XDATA_NUM_BYTES_SIZE * 2)) + 10;
-                                if (packet.Length == size3)
+                                int expectedHexLength = 2 * ExtraCalculations.IntFromMSBHexString(packet.Substring(XDATA_NUM_BYTES_OFFSET * 2, XDATA_NUM_BYTES_SIZE * 2)) + 10;
+                                if (packet.Length == expectedHexLength)
                                 {
                                     double mirrorNumber = ExtraCalculations.IntFromMSBHexString(packet.Substring(MIRROR_NUMBER_OFFSET * 2, MIRROR_NUMBER_SIZE * 2));
                                     double cal0 = ExtraCalculations.IntFromMSBHexString(packet.Substring(CAL_0_OFFSET * 2, CAL_0_SIZE * 2));
