@@ -42,29 +42,29 @@ namespace SkySonde_Processor
             List<GoodLimit> outputGoodLimits;
             PerformL100LEVBinning(radiosondeData, ozonesondeData, null, baseAltStepKm, out outputLEVL100, out outputLEVL100AscentDescent, out iOut, out maxJOut, out outputGoodLimits);
 
-            List<Double> averages1, averages2, averages_angles, averages5, averages6;
-            List<Double> averages7 = null;
+            List<Double> altitudeBin, latitudeBin, longitudeBin, windSpeedBin;
+            List<Double> windDirectionBin = null;
             // These stay null when there is no GPS altitude column. They are read only under the
             // same GPSAltitudeIndex check.
-            averages6 = averages5 = averages_angles = averages2 = averages1 = null;
+            windSpeedBin = longitudeBin = latitudeBin = altitudeBin = null;
 
             if (radiosondeData.GPSAltitudeIndex >= 0)
             {
                 ExtraCalculations.GPSRowTester gpsRowTester = new ExtraCalculations.GPSRowTester(radiosondeData);
-                ExtraCalculations.BinAverageColumn(dataSet, new GoodLimit(-1, 100.0, 99999.0), out averages1, numBins, radiosondeData.GPSAltitudeIndex, radiosondeData.AltitudeIndex, baseAltStepKm, dataSet.TurnIndex, gpsRowTester.GPSRowTest);
-                ExtraCalculations.BinAverageColumn(dataSet, new GoodLimit(-90.00001, 90.00001, 99999.0), out averages2, numBins, radiosondeData.GPSLatitudeIndex, radiosondeData.AltitudeIndex, baseAltStepKm, dataSet.TurnIndex, gpsRowTester.GPSRowTest);
-                ExtraCalculations.BinAverageAngleColumn(dataSet, new GoodLimit(-180.00001, 180.00001, 99999.0), out averages_angles, numBins, radiosondeData.GPSLongitudeIndex, radiosondeData.AltitudeIndex, baseAltStepKm, dataSet.TurnIndex, gpsRowTester.GPSRowTest);
+                ExtraCalculations.BinAverageColumn(dataSet, new GoodLimit(-1, 100.0, 99999.0), out altitudeBin, numBins, radiosondeData.GPSAltitudeIndex, radiosondeData.AltitudeIndex, baseAltStepKm, dataSet.TurnIndex, gpsRowTester.GPSRowTest);
+                ExtraCalculations.BinAverageColumn(dataSet, new GoodLimit(-90.00001, 90.00001, 99999.0), out latitudeBin, numBins, radiosondeData.GPSLatitudeIndex, radiosondeData.AltitudeIndex, baseAltStepKm, dataSet.TurnIndex, gpsRowTester.GPSRowTest);
+                ExtraCalculations.BinAverageAngleColumn(dataSet, new GoodLimit(-180.00001, 180.00001, 99999.0), out longitudeBin, numBins, radiosondeData.GPSLongitudeIndex, radiosondeData.AltitudeIndex, baseAltStepKm, dataSet.TurnIndex, gpsRowTester.GPSRowTest);
                 // This wraps averaged longitudes into (-180, 180]. For example, 190 becomes -170
                 // and -180 becomes 180. Wind direction is not wrapped here.
-                for (int i = 0; i < averages_angles.Count; i++)
+                for (int i = 0; i < longitudeBin.Count; i++)
                 {
-                    while (averages_angles[i] > 180.0)
-                        averages_angles[i] -= 360.0;
-                    while (averages_angles[i] <= -180.0)
-                        averages_angles[i] += 360.0;
+                    while (longitudeBin[i] > 180.0)
+                        longitudeBin[i] -= 360.0;
+                    while (longitudeBin[i] <= -180.0)
+                        longitudeBin[i] += 360.0;
                 }
-                ExtraCalculations.BinAverageColumn(dataSet, new GoodLimit(0, 500.0, 99999.0), out averages5, numBins, radiosondeData.GPSWindSpeedIndex, radiosondeData.AltitudeIndex, baseAltStepKm, dataSet.TurnIndex, gpsRowTester.GPSRowTest);
-                ExtraCalculations.BinAverageAngleColumn(dataSet, new GoodLimit(-360.0, 720.0, 99999.0), out averages7, numBins, radiosondeData.GPSWindDirectionIndex, radiosondeData.AltitudeIndex, baseAltStepKm, dataSet.TurnIndex, gpsRowTester.GPSRowTest);
+                ExtraCalculations.BinAverageColumn(dataSet, new GoodLimit(0, 500.0, 99999.0), out windSpeedBin, numBins, radiosondeData.GPSWindSpeedIndex, radiosondeData.AltitudeIndex, baseAltStepKm, dataSet.TurnIndex, gpsRowTester.GPSRowTest);
+                ExtraCalculations.BinAverageAngleColumn(dataSet, new GoodLimit(-360.0, 720.0, 99999.0), out windDirectionBin, numBins, radiosondeData.GPSWindDirectionIndex, radiosondeData.AltitudeIndex, baseAltStepKm, dataSet.TurnIndex, gpsRowTester.GPSRowTest);
             }
 
             List<double> L100_altitudesMasl = new List<double>();
@@ -152,11 +152,11 @@ namespace SkySonde_Processor
                     // same altitude slice in each.
                     if (radiosondeData.GPSAltitudeIndex >= 0)
                     {
-                        L100_gpsAltitudeMasl.Add(averages1[lev1OriginalI] * 1000.0);
-                        L100_gpsLatitude.Add(averages2[lev1OriginalI]);
-                        L100_gpsLongitude.Add(averages_angles[lev1OriginalI]);
-                        L100_gpsWindSpeed.Add(averages5[lev1OriginalI]);
-                        L100_gpsWindDirection.Add(averages7[lev1OriginalI]);
+                        L100_gpsAltitudeMasl.Add(altitudeBin[lev1OriginalI] * 1000.0);
+                        L100_gpsLatitude.Add(latitudeBin[lev1OriginalI]);
+                        L100_gpsLongitude.Add(longitudeBin[lev1OriginalI]);
+                        L100_gpsWindSpeed.Add(windSpeedBin[lev1OriginalI]);
+                        L100_gpsWindDirection.Add(windDirectionBin[lev1OriginalI]);
                     }
                 }
             }

@@ -494,11 +494,11 @@ namespace SkySonde_Processor
                 else
                     riseRateMs = riseRateSpline.Interpolate(currentAltKM);
 
-                // Despite the name, this holds the seconds needed to fall one 10 m step. For
+                // This holds the seconds needed to fall one 10 m step. For
                 // example, a rate of -20 m/s gives 0.5 s, and 8 m/s of wind then moves the balloon
                 // 4 m, or 0.004 km. A rate of exactly 0 gives infinity.
-                double descentRate = Math.Abs(stepDistanceMeters * 1 / riseRateMs);
-                double distanceKM = (windSpeedMs * descentRate) / 1000.0;
+                double stepSeconds = Math.Abs(stepDistanceMeters * 1 / riseRateMs);
+                double distanceKM = (windSpeedMs * stepSeconds) / 1000.0;
 
                 // The drift is taken as the wind vector's bearing turned by 180 degrees.
                 double bearingDeg = ExtraCalculations.NormalizeAngleDegrees(windBearingDeg + 180.0);

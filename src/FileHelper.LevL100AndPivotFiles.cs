@@ -299,16 +299,16 @@ namespace SkySonde_Processor
                     binMixed = binsAscentDescent;
                 // Humidity is written as a rounded whole percent. Non-positive values, and every
                 // level above 13.75 km, are written as the humidity bad value instead.
-                double lev = (int)Math.Round(binMixed[radiosondeData.RadiosondeHumidityIndex], 0);
-                if (lev <= 0)
-                    lev = goodLimits[radiosondeData.RadiosondeHumidityIndex].BadValue;
+                double humidityPercent = (int)Math.Round(binMixed[radiosondeData.RadiosondeHumidityIndex], 0);
+                if (humidityPercent <= 0)
+                    humidityPercent = goodLimits[radiosondeData.RadiosondeHumidityIndex].BadValue;
                 double km = binIndex * altInterval;
                 // The first written level reports its averaged altitude rather than its nominal
                 // bin altitude.
                 if (binIndex == bbBinIndex)
                     km = binMixed[radiosondeData.AltitudeIndex];
                 if (km > 13.75)
-                    lev = goodLimits[radiosondeData.RadiosondeHumidityIndex].BadValue;
+                    humidityPercent = goodLimits[radiosondeData.RadiosondeHumidityIndex].BadValue;
 
                 // output basic vals
                 sw.Write("{0,4:d}{1,8:0.0}{2,8:0.000}{3,8:0.0}{4,7:0.0}{5,8:0.0}{6,7:0.}",
@@ -318,7 +318,7 @@ namespace SkySonde_Processor
                     binMixed[radiosondeData.RadiosondeThetaIndex],
                     binsAscentOnly[radiosondeData.RadiosondeCorrTemperatureIndex],
                     binMixed[radiosondeData.RadiosondeFrostpointIndex],
-                    lev);
+                    humidityPercent);
 
                 if(ozonesondeData != null)
                 {

@@ -377,25 +377,25 @@ namespace SkySonde_Processor
             sw.WriteLine("Ozone mixing ratio per volume [ppm]");
             sw.WriteLine("Ozone partial pressure uncertainty estimate [mPa] (1 sigma)");
 
-            // With these values, 42 numeric auxiliary values (end - west) come first and 11 string
+            // With these values, 42 numeric auxiliary values (auxCount - stringAuxCount) come first and 11 string
             // ones follow. The 42 labels from "Number of levels" to "Maximum geopotential height",
-            // and the 42 values written after the location, must stay in step with intrvl. The 11
-            // string labels must stay in step with west.
-            int end = 53;
-            int west = 11;
-            int intrvl = end - west;
+            // and the 42 values written after the location, must stay in step with numericAuxCount. The 11
+            // string labels must stay in step with stringAuxCount.
+            int auxCount = 53;
+            int stringAuxCount = 11;
+            int numericAuxCount = auxCount - stringAuxCount;
 
-            sw.WriteLine("{0:d}", end); // last column index
-            sw.WriteLine("{0:d}", west); // number of special missing value columns
+            sw.WriteLine("{0:d}", auxCount); // last column index
+            sw.WriteLine("{0:d}", stringAuxCount); // number of special missing value columns
 
-            for (int i = 1; i <= intrvl; i++)
+            for (int i = 1; i <= numericAuxCount; i++)
                 sw.Write((i != 1 ? " 1" : "1"));
             sw.WriteLine();
 
-            for (int i = 1; i <= intrvl; i++)
+            for (int i = 1; i <= numericAuxCount; i++)
             {
                 // Splits the 42 missing values over two lines at i = 22, giving 21 per line.
-                if (i == intrvl / 2 + 1)
+                if (i == numericAuxCount / 2 + 1)
                     sw.WriteLine();
                 else if (i != 1)
                     sw.Write(" ");
@@ -404,10 +404,10 @@ namespace SkySonde_Processor
             sw.WriteLine();
 
             // Writes a width of 20 for string auxiliaries 43 to 51, then 132 for 52 and 53. That
-            // makes eleven widths, matching west, in the same order as the z lines below.
-            for(int i = end - west +1; i<=end-2; i++)
+            // makes eleven widths, matching stringAuxCount, in the same order as the z lines below.
+            for(int i = auxCount - stringAuxCount +1; i<=auxCount-2; i++)
             {
-                if (i != end - west + 1)
+                if (i != auxCount - stringAuxCount + 1)
                     sw.Write(" ");
                     sw.Write("20");
                  }
@@ -417,7 +417,7 @@ namespace SkySonde_Processor
             // One line of twenty z's for each of the nine narrow string auxiliaries, then one line
             // for each of the two wide ones. The same twenty-z run is written later when a serial
             // number or radiosonde type is missing.
-            for (int i = end - west + 1; i <= end - 2; i++)
+            for (int i = auxCount - stringAuxCount + 1; i <= auxCount - 2; i++)
                 sw.WriteLine("zzzzzzzzzzzzzzzzzzzz");
             sw.WriteLine("zzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzz");
             sw.WriteLine("zzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzz");
