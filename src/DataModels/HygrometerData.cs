@@ -1117,21 +1117,21 @@ namespace SkySonde_Processor.DataModels
                     // sample and this row, rounded to whole steps; for example, rows 0.5 s apart
                     // give 12 steps. Each step replays one PID update over linearly interpolated
                     // frost coverage.
-                    int elapsedTime = (int)Math.Round((dateTime - previousDateTime).TotalSeconds * 24, 0);
+                    int steps = (int)Math.Round((dateTime - previousDateTime).TotalSeconds * 24, 0);
 
                     // With one step or fewer nothing is simulated and the previous sample is not
                     // advanced, so the next row is measured from the older sample.
-                    if (elapsedTime <= 1)
+                    if (steps <= 1)
                     {
                         return;
                     }
 
-                    // Step 0 maps to the previous coverage and step elapsedTime - 1 to the current
+                    // Step 0 maps to the previous coverage and step steps - 1 to the current
                     // one; for example, 12 steps from 1000 to 1110 rise by 10 per step.
                     IInterpolation frostCoverageInterpolation =
-                    Interpolate.Linear(new double[] { 0, elapsedTime - 1 }, new double[] { previousFilteredFrostCoverage, filteredFrostCoverage });
+                    Interpolate.Linear(new double[] { 0, steps - 1 }, new double[] { previousFilteredFrostCoverage, filteredFrostCoverage });
 
-                    for (int j = 0; j < elapsedTime; j++)
+                    for (int j = 0; j < steps; j++)
                     {
                         double pressure = row[hygrometerData.HygrometerPressureIndex, false, true];
                         double averageFpt = row[hygrometerData.AVRAverageFrostpointIndex, false, true];
@@ -1205,27 +1205,27 @@ namespace SkySonde_Processor.DataModels
                         // 400.
                         integral += iGain * error;
 
-                        if (integral > maxHeaterTemp) integral = maxHeaterTemp;
+                        if (integral > maxHeaterOutput) integral = maxHeaterOutput;
                         else if (integral < MIRROR_MIN_INTEGRAL) integral = MIRROR_MIN_INTEGRAL;
                         // previousError starts at 32767, so the first derivative term is dGain *
                         // (error - 32767).
                         float d = dGain * (error - previousError);
                         previousError = (short)error;
-                        int temp = (int)(p + integral + d);
+                        int heaterOutput = (int)(p + integral + d);
 
                         // Heater output is p + integral + d truncated and clamped to 0..65535; for
                         // example, p = 40, integral = 1200.7, d = -15 gives 1225.
-                        ushort calculatedPIDGain;
-                        if (temp > maxHeaterTemp) calculatedPIDGain = maxHeaterTemp;
-                        else if (temp < 0) calculatedPIDGain = 0;
-                        else calculatedPIDGain = (ushort)temp;
+                        ushort clampedHeaterOutput;
+                        if (heaterOutput > maxHeaterOutput) clampedHeaterOutput = maxHeaterOutput;
+                        else if (heaterOutput < 0) clampedHeaterOutput = 0;
+                        else clampedHeaterOutput = (ushort)heaterOutput;
 
                         // Every step overwrites these columns, so a row keeps the values of its
                         // last simulated step.
                         row[hygrometerData.ProportionalValueIndex] = p;
                         row[hygrometerData.IntegralValueIndex] = integral;
                         row[hygrometerData.DifferentialValueIndex] = d;
-                        row[hygrometerData.SimulatedMirrorHeatIndex] = calculatedPIDGain;
+                        row[hygrometerData.SimulatedMirrorHeatIndex] = clampedHeaterOutput;
                     }
 
                     previousFilteredFrostCoverage = filteredFrostCoverage;
@@ -1244,8 +1244,8 @@ namespace SkySonde_Processor.DataModels
             float integral = 0;
 
             int gainDivisionValue = 1;
-            ushort maxHeaterTemp = ushort.MaxValue;
-            short previousError = 32767;
+            ushort maxHeaterOutput = ushort.MaxValue;
+            short previousError = MIRROR_SET_TEMP;
             ushort upperGainThresholdPressure = 1000;
 
             bool low_level_clear_flag = false;
