@@ -29,7 +29,7 @@ namespace SkySonde_Processor
         /// <summary>
         /// About 39,940,600 m, so one degree of arc along it is about 110,946 m.
         /// </summary>
-        private const double SP_HORIZ_PIX_EXTENT = 2 * Math.PI * EARTH_RADIUS; // Earth's circumference in meters
+        private const double EARTH_CIRCUMFERENCE = 2 * Math.PI * EARTH_RADIUS; // Earth's circumference in meters
         private double stationLat;
         private double stationLon;
 
@@ -57,7 +57,7 @@ namespace SkySonde_Processor
 
                 // For example, a station at -85 is 5 degrees from the pole, giving about
                 // 39,940,600 * 5 / 360 = 554,730 m.
-                double meters = SP_HORIZ_PIX_EXTENT * (stationSDistance / 360.0); // number of meters in that distance
+                double meters = EARTH_CIRCUMFERENCE * (stationSDistance / 360.0); // number of meters in that distance
                 // once we have that, the projected offset of the station is simply just meters * sin or cos of it's normalized longitude 
                 this.stationMetersEast = meters * Math.Sin(normalizedStationLon * (Math.PI / 180.0));
                 // Longitude 0 falls on the +north axis and longitude 90 on the +east axis.
@@ -191,14 +191,14 @@ namespace SkySonde_Processor
                     double moveNMeanPercentileUpper = moveNorths.Percentile(90);
                     double moveEMeanPercentileLower = moveEasts.Percentile(10);
                     double moveNMeanPercentileLower = moveNorths.Percentile(10);
-                    var moveEsqqer = moveEasts.Where(u => u >= moveEMeanPercentileLower && u <= moveEMeanPercentileUpper);
-                    var moveNsqqer = moveNorths.Where(v => v >= moveNMeanPercentileLower && v <= moveNMeanPercentileUpper);
+                    var moveEastsInPercentileBand = moveEasts.Where(u => u >= moveEMeanPercentileLower && u <= moveEMeanPercentileUpper);
+                    var moveNorthsInPercentileBand = moveNorths.Where(v => v >= moveNMeanPercentileLower && v <= moveNMeanPercentileUpper);
                     // Falls back to the plain mean when the setting is off or a trimmed set comes
                     // back empty.
-                    if (Properties.Settings.Default.windCalculationUsePercentileMean && moveEsqqer.Count() != 0 && moveNsqqer.Count() != 0)
+                    if (Properties.Settings.Default.windCalculationUsePercentileMean && moveEastsInPercentileBand.Count() != 0 && moveNorthsInPercentileBand.Count() != 0)
                     {
-                        moveEastMean = moveEsqqer.Average();
-                        moveNorthMean = moveNsqqer.Average();
+                        moveEastMean = moveEastsInPercentileBand.Average();
+                        moveNorthMean = moveNorthsInPercentileBand.Average();
                     } else
                     {
                         moveEastMean = moveEasts.Mean();
@@ -212,10 +212,10 @@ namespace SkySonde_Processor
                     double moveNMeanPercentileUpper = moveNorths.Percentile(65);
                     double moveEMeanPercentileLower = moveEasts.Percentile(35);
                     double moveNMeanPercentileLower = moveNorths.Percentile(35);
-                    var moveEsqqer = moveEasts.Where(u => u >= moveEMeanPercentileLower && u <= moveEMeanPercentileUpper);
-                    moveEastMean = moveEsqqer.Average();
-                    var moveNsqqer = moveNorths.Where(v => v >= moveNMeanPercentileLower && v <= moveNMeanPercentileUpper);
-                    moveNorthMean = moveNsqqer.Average();
+                    var moveEastsInPercentileBand = moveEasts.Where(u => u >= moveEMeanPercentileLower && u <= moveEMeanPercentileUpper);
+                    moveEastMean = moveEastsInPercentileBand.Average();
+                    var moveNorthsInPercentileBand = moveNorths.Where(v => v >= moveNMeanPercentileLower && v <= moveNMeanPercentileUpper);
+                    moveNorthMean = moveNorthsInPercentileBand.Average();
                 }
                 // Speed is the mean displacement over the mean duration, not a mean of per-move
                 // speeds. For example, mean moves of 30 m east and 40 m north over a mean of 5 s
@@ -297,7 +297,7 @@ namespace SkySonde_Processor
                 double thisSDistance = Math.Abs(-90.0 - thisLat);
 
                 // get the distance from the pole in meters
-                double meters = SP_HORIZ_PIX_EXTENT * (thisSDistance / 360.0);
+                double meters = EARTH_CIRCUMFERENCE * (thisSDistance / 360.0);
 
                 // once we have that, the projected meters offset of the given location from the pole
                 // can be calculated by multiplying by the sin and cos of a normalized longitude
@@ -347,10 +347,10 @@ namespace SkySonde_Processor
                 double moveNMeanPercentileUpper = moveNorths.Percentile(65);
                 double moveEMeanPercentileLower = moveEasts.Percentile(35);
                 double moveNMeanPercentileLower = moveNorths.Percentile(35);
-                var moveEsqqer = moveEasts.Where(u => u >= moveEMeanPercentileLower && u <= moveEMeanPercentileUpper);
-                var moveNsqqer = moveNorths.Where(v => v >= moveNMeanPercentileLower && v <= moveNMeanPercentileUpper);
-                moveEastMean = moveEsqqer.Average();
-                moveNorthMean = moveNsqqer.Average();
+                var moveEastsInPercentileBand = moveEasts.Where(u => u >= moveEMeanPercentileLower && u <= moveEMeanPercentileUpper);
+                var moveNorthsInPercentileBand = moveNorths.Where(v => v >= moveNMeanPercentileLower && v <= moveNMeanPercentileUpper);
+                moveEastMean = moveEastsInPercentileBand.Average();
+                moveNorthMean = moveNorthsInPercentileBand.Average();
                 // Already in m/s, since each entry is a velocity.
                 WindSpeed = Math.Sqrt(moveEastMean * moveEastMean + moveNorthMean * moveNorthMean);
                 WindDirection = ExtraCalculations.NormalizeAngleDegrees(180 + (180 / Math.PI) * Math.Atan2(moveEastMean, moveNorthMean));
