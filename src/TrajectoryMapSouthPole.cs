@@ -185,15 +185,15 @@ namespace SkySonde_Processor
                 maxY = zedGraphControl1.GraphPane.YAxis.Scale.Max;
             }
 
-            double latMargin, lonMargin;
+            double xMargin, yMargin;
             // The margin is 5% of the data span, with a floor of 0.5 km. A 40 km span gives 2 km;
             // a 4 km span gives 0.2, raised to 0.5.
-            latMargin = (maxX - minX) * 5 / 100;
-            lonMargin = (maxY - minY) * 5 / 100;
-            if (latMargin < 0.5)
-                latMargin = 0.5;
-            if (lonMargin < 0.5)
-                lonMargin = 0.5;
+            xMargin = (maxX - minX) * 5 / 100;
+            yMargin = (maxY - minY) * 5 / 100;
+            if (xMargin < 0.5)
+                xMargin = 0.5;
+            if (yMargin < 0.5)
+                yMargin = 0.5;
 
             //modify plot so the same length in X and Y
             double xLen, yLen, xAdj, yAdj;
@@ -210,12 +210,12 @@ namespace SkySonde_Processor
 
             zedGraphControl1.GraphPane.XAxis.Scale.MinAuto = false;
             zedGraphControl1.GraphPane.XAxis.Scale.MaxAuto = false;
-            zedGraphControl1.GraphPane.XAxis.Scale.Min = minX - latMargin - (xAdj / 2);
-            zedGraphControl1.GraphPane.XAxis.Scale.Max = maxX + latMargin + (xAdj / 2);
+            zedGraphControl1.GraphPane.XAxis.Scale.Min = minX - xMargin - (xAdj / 2);
+            zedGraphControl1.GraphPane.XAxis.Scale.Max = maxX + xMargin + (xAdj / 2);
             zedGraphControl1.GraphPane.YAxis.Scale.MinAuto = false;
             zedGraphControl1.GraphPane.YAxis.Scale.MaxAuto = false;
-            zedGraphControl1.GraphPane.YAxis.Scale.Min = minY - lonMargin - (yAdj / 2);
-            zedGraphControl1.GraphPane.YAxis.Scale.Max = maxY + lonMargin + (yAdj / 2);
+            zedGraphControl1.GraphPane.YAxis.Scale.Min = minY - yMargin - (yAdj / 2);
+            zedGraphControl1.GraphPane.YAxis.Scale.Max = maxY + yMargin + (yAdj / 2);
 
             //update graph
             zedGraphControl1.AxisChange();
@@ -236,7 +236,7 @@ namespace SkySonde_Processor
 		    if (double.IsNaN(lon) || (lon < -180) || (lon > 180))
                 return;
 
-            double minLon = ExtraCalculations.NormalizeAngleDegrees(lon);
+            double normalizedLon = ExtraCalculations.NormalizeAngleDegrees(lon);
 
             double distanceFromPole;
             // Degrees of arc from the South Pole. For example, lat -89 gives 1.
@@ -248,27 +248,27 @@ namespace SkySonde_Processor
             // the pole is about 110,947 m.
             distanceM = 3.9940952360679194e+07 * (distanceFromPole / 360);
 
-            double lonY, lonX;
+            double y, x;
             // Longitude 0 points along +Y and longitude 90 along +X. A point 1 degree out at lon
             // 90 lands at about (110.9, 0) km.
-            lonX = distanceM * Math.Sin(minLon * Math.PI / 180);
-            lonY = distanceM * Math.Cos(minLon * Math.PI / 180);
+            x = distanceM * Math.Sin(normalizedLon * Math.PI / 180);
+            y = distanceM * Math.Cos(normalizedLon * Math.PI / 180);
 
             //convert X and Y to km
-            lonY /= 1000;
-            lonX /= 1000;
+            y /= 1000;
+            x /= 1000;
 
             if(inAscent)
-			    this.dataListAscent.Add(lonX, lonY);
+			    this.dataListAscent.Add(x, y);
             else
-                this.dataListDescent.Add(lonX, lonY);
+                this.dataListDescent.Add(x, y);
 
             // These running bounds set the final axis ranges and include both ascent and descent
             // points.
-            if (lonX < this.minX) this.minX = lonX;
-            if (lonX > this.maxX) this.maxX = lonX;
-            if (lonY < this.minY) this.minY = lonY;
-            if (lonY > this.maxY) this.maxY = lonY;
+            if (x < this.minX) this.minX = x;
+            if (x > this.maxX) this.maxX = x;
+            if (y < this.minY) this.minY = y;
+            if (y > this.maxY) this.maxY = y;
 
 			prevLat = lat;
 			prevLon = lon;
