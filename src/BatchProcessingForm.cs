@@ -592,13 +592,13 @@ namespace SkySonde_Processor
                 // The value is reset each run so a number from an earlier run does not carry over
                 // once the box is emptied.
                 threadData.ozonesonde6ASondeTypeCorrection = double.NaN;
-                double test = 0;
+                double sondeTypeCorrection = 0;
                 // Text that is not a number is quietly treated as not set. Only numeric values are
                 // range-checked.
-                if( Double.TryParse(this.ozonesonde6ASondeTypeCorrectionTextBox.Text, out test))
+                if( Double.TryParse(this.ozonesonde6ASondeTypeCorrectionTextBox.Text, out sondeTypeCorrection))
                 {
-                    if( test < 0 || test > 50 ) { AllenLib.ErrorStatusHandler.ReportError("6A sonde correction percentage out of range"); splitContainer1.Enabled = true; cancelButton.Enabled = false; return; }
-                    threadData.ozonesonde6ASondeTypeCorrection = test;
+                    if( sondeTypeCorrection < 0 || sondeTypeCorrection > 50 ) { AllenLib.ErrorStatusHandler.ReportError("6A sonde correction percentage out of range"); splitContainer1.Enabled = true; cancelButton.Enabled = false; return; }
+                    threadData.ozonesonde6ASondeTypeCorrection = sondeTypeCorrection;
                 }
 
                 threadData.stationLocation = setStationLocationTextBox.Text.Trim();

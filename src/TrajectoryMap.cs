@@ -94,7 +94,7 @@ namespace SkySonde_Processor
                 double centerLat = 0, centerLon = 0;
 
                 //create ascent route
-                List<PointLatLng> rList = new List<PointLatLng>();
+                List<PointLatLng> ascentPoints = new List<PointLatLng>();
                 for (int i = 0; i < turnIndex; i++)
                 {
                     double lat = latitudeList[i];
@@ -114,21 +114,21 @@ namespace SkySonde_Processor
                             // must be above -0.5.
                             if ((lat >= -90) && (lat <= 90) && (lat != 0) && (lon >= -180) && (lon <= 180) && (lon != 0) && (alt > -0.5))
                             {
-                                rList.Add(new PointLatLng(lat, lon));
+                                ascentPoints.Add(new PointLatLng(lat, lon));
                                 centerLat = lat;
                                 centerLon = lon;
                             }
                         }
                     }
                 }
-                GMapRoute r = new GMapRoute(rList, "ascent");
-                r.Stroke = new Pen(System.Drawing.Color.Red);
-                r.Stroke.Width = 4f;
-                mapOverlay.Routes.Add(r);
+                GMapRoute ascentRoute = new GMapRoute(ascentPoints, "ascent");
+                ascentRoute.Stroke = new Pen(System.Drawing.Color.Red);
+                ascentRoute.Stroke.Width = 4f;
+                mapOverlay.Routes.Add(ascentRoute);
                 gMapControl1.Position = new PointLatLng(centerLat, centerLon);
 
                 //create descent route
-                List<PointLatLng> rList2 = new List<PointLatLng>();
+                List<PointLatLng> descentPoints = new List<PointLatLng>();
                 for (int i = turnIndex; i < latitudeList.Count; i++)
                 {
                     double lat = latitudeList[i];
@@ -144,17 +144,17 @@ namespace SkySonde_Processor
                         {
                             if ((lat >= -90) && (lat <= 90) && (lat != 0) && (lon >= -180) && (lon <= 180) && (lon != 0) && (alt > -0.5))
                             {
-                                rList2.Add(new PointLatLng(lat, lon));
+                                descentPoints.Add(new PointLatLng(lat, lon));
                                 centerLat = lat;
                                 centerLon = lon;
                             }
                         }
                     }
                 }
-                GMapRoute r2 = new GMapRoute(rList2, "descent");
-                r2.Stroke = new Pen(System.Drawing.Color.Purple);
-                r2.Stroke.Width = 4f;
-                mapOverlay.Routes.Add(r2);
+                GMapRoute descentRoute = new GMapRoute(descentPoints, "descent");
+                descentRoute.Stroke = new Pen(System.Drawing.Color.Purple);
+                descentRoute.Stroke.Width = 4f;
+                mapOverlay.Routes.Add(descentRoute);
             }
             catch (Exception ex)
             {

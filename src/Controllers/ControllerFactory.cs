@@ -145,18 +145,18 @@ namespace SkySonde_Processor.Controllers
                     { 
                         // The attached flags are read only when the instrument type is blank. A
                         // non-blank type never reaches this branch.
-                        string hyggaStr = dLoader.Data.DescriptionDict.ValueOf(HygrometerDescriptionNames.HygrometerAttachedStrings, false);
-                        bool hyggaBool = true;
+                        string hygroStr = dLoader.Data.DescriptionDict.ValueOf(HygrometerDescriptionNames.HygrometerAttachedStrings, false);
+                        bool hygroBool = true;
                         // Only the text "false", in any case, clears a flag. Any other value
                         // counts as attached, so if both flags read something other than "false"
                         // the result is OZONESONDE_AND_HYGROMETER.
-                        if (hyggaStr.ToLower() == "false") hyggaBool = false;
+                        if (hygroStr.ToLower() == "false") hygroBool = false;
                         string ozStr = dLoader.Data.DescriptionDict.ValueOf(OzonesondeDescriptionNames.OzonesondeAttachedStrings, false);
                         bool ozBool = true;
                         if (ozStr.ToLower() == "false") ozBool = false;
-                        if (ozBool && !hyggaBool) sType = ControllerFactory.SoundingType.OZONESONDE;
-                        else if (hyggaBool && !ozBool) sType = ControllerFactory.SoundingType.HYGROMETER;
-                        else if (ozBool & hyggaBool) sType = ControllerFactory.SoundingType.OZONESONDE_AND_HYGROMETER;
+                        if (ozBool && !hygroBool) sType = ControllerFactory.SoundingType.OZONESONDE;
+                        else if (hygroBool && !ozBool) sType = ControllerFactory.SoundingType.HYGROMETER;
+                        else if (ozBool & hygroBool) sType = ControllerFactory.SoundingType.OZONESONDE_AND_HYGROMETER;
                         else sType = ControllerFactory.SoundingType.RADIOSONDE;
                         //Little coldbox control file, looks for input raw filename
                         if (fn.Contains("hygro_control_output")&& fn.EndsWith(".csv"))

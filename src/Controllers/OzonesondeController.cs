@@ -573,16 +573,16 @@ namespace SkySonde_Processor.Controllers
                             // Looked up by station position. A null result or a null data set
                             // leaves the Dobson series out. Column 0 is used as the date and
                             // column 1 as the total ozone.
-                            DobsonStationData ddd =
+                            DobsonStationData dobsonStation =
                                     DobsonOnlineData.GetDobsonData(
                                         radiosondeData.StationLatitude,
                                         radiosondeData.StationLongitude,
                                         setProgress);
-                            if (ddd != null && ddd.dataSet != null)
+                            if (dobsonStation != null && dobsonStation.dataSet != null)
                             {
                                 PlottableData.SeriesSettings seriesSettings =
-                                        new PlottableData.SeriesSettings(ddd.dataSet,
-                                        "Dobson (" + ddd.stationCode + ") Total Ozone", 0, 1);
+                                        new PlottableData.SeriesSettings(dobsonStation.dataSet,
+                                        "Dobson (" + dobsonStation.stationCode + ") Total Ozone", 0, 1);
                                 seriesSettings.LineVisible = true;
                                 seriesSettings.LineDashStyle = DashStyle.Dash;
                                 seriesSettings.LineSize = 2;

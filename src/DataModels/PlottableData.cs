@@ -381,9 +381,9 @@ namespace SkySonde_Processor.DataModels
                 DataRow row = dataSet[i];
                 if (!Double.IsNaN(row[settings.YIndex]) && !Double.IsNaN(row[settings.XIndex]))
                 {
-                    double tempDiff = Math.Abs(row[settings.YIndex] - yValue);
-                    double tempDiff2 = Math.Abs(row[settings.XIndex] - xValue);
-                    double totalAbsDiff = tempDiff2 + tempDiff;
+                    double yDiff = Math.Abs(row[settings.YIndex] - yValue);
+                    double xDiff = Math.Abs(row[settings.XIndex] - xValue);
+                    double totalAbsDiff = xDiff + yDiff;
                     if (totalAbsDiff < bestTotal)
                     {
                         bestTotal = totalAbsDiff;

@@ -40,9 +40,9 @@ namespace SkySonde_Processor.DataModels
         /// </summary>
         public override void Update()
         {
-            DataRow tororIndexRow = ozonesondeData.DataSet[ozonesondeData.TotalOzoneStopRowIndex];
-            location.X = tororIndexRow[xIndex];
-            location.Y = tororIndexRow[yIndex];
+            DataRow totalOzoneStopRow = ozonesondeData.DataSet[ozonesondeData.TotalOzoneStopRowIndex];
+            location.X = totalOzoneStopRow[xIndex];
+            location.Y = totalOzoneStopRow[yIndex];
         }
 
         /// <summary>
@@ -62,10 +62,10 @@ namespace SkySonde_Processor.DataModels
                 if (!Double.IsNaN(row[yIndex]) && !Double.IsNaN(row[xIndex]) &&
                     row.GoodOzoneFlag)
                 {
-                    double tempDiff = Math.Abs(row[yIndex] - yValue);
-                    if (tempDiff < bestTotal)
+                    double yDiff = Math.Abs(row[yIndex] - yValue);
+                    if (yDiff < bestTotal)
                     {
-                        bestTotal = tempDiff;
+                        bestTotal = yDiff;
                         bestIndex = i;
                     }
                 }

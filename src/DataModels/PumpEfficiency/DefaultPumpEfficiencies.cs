@@ -93,9 +93,9 @@ namespace SkySonde_Processor.DataModels.PumpEfficiency
             try
             {
                 char[] commaIdentifier = new char[] { ',' };
-                XmlDocument worldDoc = new XmlDocument();
-                worldDoc.Load(new FileStream("pumpEff.xml", FileMode.Open, FileAccess.Read));
-                XmlNodeList pumpEffCorrectionNodes = worldDoc.GetElementsByTagName("pumpEffCorrection");
+                XmlDocument pumpEffDocument = new XmlDocument();
+                pumpEffDocument.Load(new FileStream("pumpEff.xml", FileMode.Open, FileAccess.Read));
+                XmlNodeList pumpEffCorrectionNodes = pumpEffDocument.GetElementsByTagName("pumpEffCorrection");
                 foreach (XmlNode pumpEffCorrectionNode in pumpEffCorrectionNodes)
                 {
                     PumpEfficiencyCorrectionInformation pumpEffCorrection = new PumpEfficiencyCorrectionInformation();
