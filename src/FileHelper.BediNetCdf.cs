@@ -51,9 +51,9 @@ namespace SkySonde_Processor
             if (radiosondeData.GPSAltitudeIndex >= 0)
             {
                 ExtraCalculations.GPSRowTester gpsRowTester = new ExtraCalculations.GPSRowTester(radiosondeData);
-                ExtraCalculations.BinAverageColumn(dataSet, new GoodLimit(-1, 100.0, 99999.0), out altitudeBin, numBins, radiosondeData.GPSAltitudeIndex, radiosondeData.AltitudeIndex, baseAltStepKm, dataSet.TurnIndex, gpsRowTester.GPSRowTest);
-                ExtraCalculations.BinAverageColumn(dataSet, new GoodLimit(-90.00001, 90.00001, 99999.0), out latitudeBin, numBins, radiosondeData.GPSLatitudeIndex, radiosondeData.AltitudeIndex, baseAltStepKm, dataSet.TurnIndex, gpsRowTester.GPSRowTest);
-                ExtraCalculations.BinAverageAngleColumn(dataSet, new GoodLimit(-180.00001, 180.00001, 99999.0), out longitudeBin, numBins, radiosondeData.GPSLongitudeIndex, radiosondeData.AltitudeIndex, baseAltStepKm, dataSet.TurnIndex, gpsRowTester.GPSRowTest);
+                ExtraCalculations.BinAverageColumn(dataSet, new GoodLimit(-1, 100.0, STANDARD_ERROR_VALUE), out altitudeBin, numBins, radiosondeData.GPSAltitudeIndex, radiosondeData.AltitudeIndex, baseAltStepKm, dataSet.TurnIndex, gpsRowTester.GPSRowTest);
+                ExtraCalculations.BinAverageColumn(dataSet, new GoodLimit(-90.00001, 90.00001, STANDARD_ERROR_VALUE), out latitudeBin, numBins, radiosondeData.GPSLatitudeIndex, radiosondeData.AltitudeIndex, baseAltStepKm, dataSet.TurnIndex, gpsRowTester.GPSRowTest);
+                ExtraCalculations.BinAverageAngleColumn(dataSet, new GoodLimit(-180.00001, 180.00001, STANDARD_ERROR_VALUE), out longitudeBin, numBins, radiosondeData.GPSLongitudeIndex, radiosondeData.AltitudeIndex, baseAltStepKm, dataSet.TurnIndex, gpsRowTester.GPSRowTest);
                 // This wraps averaged longitudes into (-180, 180]. For example, 190 becomes -170
                 // and -180 becomes 180. Wind direction is not wrapped here.
                 for (int i = 0; i < longitudeBin.Count; i++)
@@ -63,8 +63,8 @@ namespace SkySonde_Processor
                     while (longitudeBin[i] <= -180.0)
                         longitudeBin[i] += 360.0;
                 }
-                ExtraCalculations.BinAverageColumn(dataSet, new GoodLimit(0, 500.0, 99999.0), out windSpeedBin, numBins, radiosondeData.GPSWindSpeedIndex, radiosondeData.AltitudeIndex, baseAltStepKm, dataSet.TurnIndex, gpsRowTester.GPSRowTest);
-                ExtraCalculations.BinAverageAngleColumn(dataSet, new GoodLimit(-360.0, 720.0, 99999.0), out windDirectionBin, numBins, radiosondeData.GPSWindDirectionIndex, radiosondeData.AltitudeIndex, baseAltStepKm, dataSet.TurnIndex, gpsRowTester.GPSRowTest);
+                ExtraCalculations.BinAverageColumn(dataSet, new GoodLimit(0, 500.0, STANDARD_ERROR_VALUE), out windSpeedBin, numBins, radiosondeData.GPSWindSpeedIndex, radiosondeData.AltitudeIndex, baseAltStepKm, dataSet.TurnIndex, gpsRowTester.GPSRowTest);
+                ExtraCalculations.BinAverageAngleColumn(dataSet, new GoodLimit(-360.0, 720.0, STANDARD_ERROR_VALUE), out windDirectionBin, numBins, radiosondeData.GPSWindDirectionIndex, radiosondeData.AltitudeIndex, baseAltStepKm, dataSet.TurnIndex, gpsRowTester.GPSRowTest);
             }
 
             List<double> L100_altitudesMasl = new List<double>();

@@ -96,21 +96,21 @@ namespace SkySonde_Processor
             {
                 ExtraCalculations.GPSRowTester rowTester = new ExtraCalculations.GPSRowTester(radiosondeData);
                 // GPS altitude accepts -1 to 100. This matches the 0 to 100 span of the bins.
-                ExtraCalculations.BinAverageColumn(ds, new GoodLimit(-1.0, 100.0, 99999), out altitudeBin, num_bins, radiosondeData.GPSAltitudeIndex, radiosondeData.AltitudeIndex, resolution, ds.TurnIndex, rowTester.GPSRowTest);
-                ExtraCalculations.BinAverageColumn(ds, new GoodLimit(-90.00001, 90.00001, 99999), out latitudeBin, num_bins, radiosondeData.GPSLatitudeIndex, radiosondeData.AltitudeIndex, resolution, ds.TurnIndex, rowTester.GPSRowTest);
+                ExtraCalculations.BinAverageColumn(ds, new GoodLimit(-1.0, 100.0, STANDARD_ERROR_VALUE), out altitudeBin, num_bins, radiosondeData.GPSAltitudeIndex, radiosondeData.AltitudeIndex, resolution, ds.TurnIndex, rowTester.GPSRowTest);
+                ExtraCalculations.BinAverageColumn(ds, new GoodLimit(-90.00001, 90.00001, STANDARD_ERROR_VALUE), out latitudeBin, num_bins, radiosondeData.GPSLatitudeIndex, radiosondeData.AltitudeIndex, resolution, ds.TurnIndex, rowTester.GPSRowTest);
                 // Longitude is averaged as an angle, so the mean can land outside ±180 and is
                 // wrapped afterwards.
-                ExtraCalculations.BinAverageAngleColumn(ds, new GoodLimit(-180.00001, 180.00001, 99999), out longitudeBin, num_bins, radiosondeData.GPSLongitudeIndex, radiosondeData.AltitudeIndex, resolution, ds.TurnIndex, rowTester.GPSRowTest);
+                ExtraCalculations.BinAverageAngleColumn(ds, new GoodLimit(-180.00001, 180.00001, STANDARD_ERROR_VALUE), out longitudeBin, num_bins, radiosondeData.GPSLongitudeIndex, radiosondeData.AltitudeIndex, resolution, ds.TurnIndex, rowTester.GPSRowTest);
                 // make longitude only between -180 and +180
                 for (int i = 0; i < longitudeBin.Count; i++)
                 {
                     while (longitudeBin[i] > 180) longitudeBin[i] -= 360;
                     while (longitudeBin[i] <= -180) longitudeBin[i] += 360;
                 }
-                ExtraCalculations.BinAverageColumn(ds, new GoodLimit(0.0, 500.0, 99999), out windSpeedBin, num_bins, radiosondeData.GPSWindSpeedIndex, radiosondeData.AltitudeIndex, resolution, ds.TurnIndex, rowTester.GPSRowTest);
+                ExtraCalculations.BinAverageColumn(ds, new GoodLimit(0.0, 500.0, STANDARD_ERROR_VALUE), out windSpeedBin, num_bins, radiosondeData.GPSWindSpeedIndex, radiosondeData.AltitudeIndex, resolution, ds.TurnIndex, rowTester.GPSRowTest);
                 // Wind direction accepts -360 to 720 and is averaged as an angle. Unlike
                 // longitude, the result is not wrapped afterwards.
-                ExtraCalculations.BinAverageAngleColumn(ds, new GoodLimit(-360.0, 720.0, 99999), out windDirectionBin, num_bins, radiosondeData.GPSWindDirectionIndex, radiosondeData.AltitudeIndex, resolution, ds.TurnIndex, rowTester.GPSRowTest);
+                ExtraCalculations.BinAverageAngleColumn(ds, new GoodLimit(-360.0, 720.0, STANDARD_ERROR_VALUE), out windDirectionBin, num_bins, radiosondeData.GPSWindDirectionIndex, radiosondeData.AltitudeIndex, resolution, ds.TurnIndex, rowTester.GPSRowTest);
             }
 
             // Non missing value bins

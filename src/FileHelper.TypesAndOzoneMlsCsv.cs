@@ -56,7 +56,7 @@ namespace SkySonde_Processor
             {
                 this.Low = -1.0 * Math.Abs(limitValue);
                 this.High = Math.Abs(limitValue);
-                this.BadValue = 99999;
+                this.BadValue = STANDARD_ERROR_VALUE;
             }
 
             /// <summary>
@@ -66,7 +66,7 @@ namespace SkySonde_Processor
             {
                 this.Low = -99999.0;
                 this.High = 99999.0;
-                this.BadValue = 99999;
+                this.BadValue = STANDARD_ERROR_VALUE;
             }
         };
 

@@ -586,10 +586,10 @@ namespace SkySonde_Processor.DataModels
             if (gpsLonIndex >= 0) fieldValueGoodLimits[gpsLonIndex] = new FileHelper.GoodLimit(999.99);
             if (gpsAltIndex >= 0) fieldValueGoodLimits[gpsAltIndex] = new FileHelper.GoodLimit(99.99);
 
-            if (hygroPressureIndex >= 0) fieldValueGoodLimits[hygroPressureIndex] = new FileHelper.GoodLimit(0, 99999, 99999);
-            if (hygroFrostCoverageIndex >= 0) fieldValueGoodLimits[hygroFrostCoverageIndex] = new FileHelper.GoodLimit(0, 1048576, 99999);
-            if (hygroFilteredFrostCoverageIndex >= 0) fieldValueGoodLimits[hygroFilteredFrostCoverageIndex] = new FileHelper.GoodLimit(0, 1048576, 99999);
-            if (hygroFrostpointADCIndex >= 0) fieldValueGoodLimits[hygroFrostpointADCIndex] = new FileHelper.GoodLimit(0, 1048576, 99999);
+            if (hygroPressureIndex >= 0) fieldValueGoodLimits[hygroPressureIndex] = new FileHelper.GoodLimit(0, 99999, FileHelper.STANDARD_ERROR_VALUE);
+            if (hygroFrostCoverageIndex >= 0) fieldValueGoodLimits[hygroFrostCoverageIndex] = new FileHelper.GoodLimit(0, 1048576, FileHelper.STANDARD_ERROR_VALUE);
+            if (hygroFilteredFrostCoverageIndex >= 0) fieldValueGoodLimits[hygroFilteredFrostCoverageIndex] = new FileHelper.GoodLimit(0, 1048576, FileHelper.STANDARD_ERROR_VALUE);
+            if (hygroFrostpointADCIndex >= 0) fieldValueGoodLimits[hygroFrostpointADCIndex] = new FileHelper.GoodLimit(0, 1048576, FileHelper.STANDARD_ERROR_VALUE);
 
             // The backscatter limits are raised only when all four channels are present; with
             // fewer, they keep the default of 99999.
@@ -664,7 +664,7 @@ namespace SkySonde_Processor.DataModels
                             if (!double.TryParse(rowValue, out val)) val = double.NaN;
                             // The exact value 99999 is always NaN, even in columns whose limits
                             // would otherwise accept it.
-                            if (val >= fieldValueGoodLimits[j].High || val <= fieldValueGoodLimits[j].Low || val == 99999) val = double.NaN;
+                            if (val >= fieldValueGoodLimits[j].High || val <= fieldValueGoodLimits[j].Low || val == FileHelper.STANDARD_ERROR_VALUE) val = double.NaN;
                         }
 
                         // A column counts as usable once any row has a non-NaN value in it;
@@ -1460,7 +1460,7 @@ namespace SkySonde_Processor.DataModels
                         if (double.TryParse(splits[i], out data))
                         {
                             // The exact value 99999 becomes NaN; any non-numeric value throws.
-                            if (data == 99999) data = double.NaN;
+                            if (data == FileHelper.STANDARD_ERROR_VALUE) data = double.NaN;
                             dr.AddField(data);
                         }
                         else

@@ -185,7 +185,7 @@ namespace SkySonde_Processor.DataModels
                     double val = ExtraCalculations.FirstGoodValue(dataSet, 0, this.FrostCoverageIndex, true);
                     // 99999 is treated as fill. Values above 65536 cannot be 16-bit counts; NaN,
                     // fill or smaller values give the AVR version.
-                    if (!double.IsNaN(val) && val != 99999 && val > 65536) HygrometerHardwareVersion = "HYGRO_2018_MSP430";
+                    if (!double.IsNaN(val) && val != FileHelper.STANDARD_ERROR_VALUE && val > 65536) HygrometerHardwareVersion = "HYGRO_2018_MSP430";
                     else HygrometerHardwareVersion = "HYGRO_2010_AVR";
                 }
             }
