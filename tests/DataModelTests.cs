@@ -9,10 +9,11 @@ namespace SkySonde_Processor.Tests
 {
     public class DataModelTests
     {
-        private static DataSet LoadOzoneFle()
+        /// <summary> Loads bu1236fle.dat, or the given copy of it. </summary>
+        private static DataSet LoadOzoneFle(string path = null)
         {
             Assert.NotNull(FlightHarness.Window); // the window's start-up reads the data files the loader needs
-            return new DataLoader(FlightHarness.Data("flights/bu1236fle.dat"), "", DataLoader.DataLoaderOptions.NONE, p => { }).Data;
+            return new DataLoader(path ?? FlightHarness.Data("flights/bu1236fle.dat"), "", DataLoader.DataLoaderOptions.NONE, p => { }).Data;
         }
 
         [Fact]
@@ -35,11 +36,9 @@ namespace SkySonde_Processor.Tests
         {
             // The units line of the copy lacks the last two units ("[]" of O3 Flag, "[deg]" of GPS lat); the
             // loader drops one more and leaves the columns without a unit blank.
-            Assert.NotNull(FlightHarness.Window);
             string file = Path.Combine(FlightHarness.CopyToNewFolder("flights/bu1236fle.dat"), "bu1236fle.dat");
             File.WriteAllLines(file, File.ReadAllLines(file).Select(l => l.EndsWith("[deg]") ? l.Substring(0, l.LastIndexOf(',', l.LastIndexOf(',') - 1)) : l));
-            DataSet data = new DataLoader(file, "", DataLoader.DataLoaderOptions.NONE, p => { }).Data;
-            Assert.Equal(new[] { "[mPa]", "", "", "" }, data.HeaderDict.GetHeaderFieldUnits().Skip(5));
+            Assert.Equal(new[] { "[mPa]", "", "", "" }, LoadOzoneFle(file).HeaderDict.GetHeaderFieldUnits().Skip(5));
         }
 
         [Fact]
