@@ -442,6 +442,7 @@ namespace SkySonde_Processor
             // Only the fields set here take launch row values. Every other field in this bin keeps
             // its bin average.
             l100LEVFirstBin[radiosondeData.ElapsedMinutesIndex] = 0;
+            l100LEVFirstBin[radiosondeData.ElapsedSecondsIndex] = 0;
 
             l100LEVFirstBin[radiosondeData.PressureIndex] = firstDataRow.GetValueWithGoodLimits(radiosondeData.PressureIndex, goodDataLimits);
             l100LEVFirstBin[radiosondeData.AltitudeIndex] = firstDataRow.GetValueWithGoodLimits(radiosondeData.AltitudeIndex, goodDataLimits);
