@@ -17,6 +17,7 @@ namespace SkySonde_Processor
         /// </summary>
         public static void Write_NASA_DCOTSS_ICARTT(string filename, RadiosondeData radiosondeData, OzonesondeData ozonesondeData, HygrometerData hygrometerData, AbstractController.SetProgressDelegate setProgress)
         {
+            StreamWriter writer = null;
             try
             {
                 try
@@ -34,7 +35,7 @@ namespace SkySonde_Processor
                     Thread.CurrentThread.CurrentUICulture = InvariantCultureInfo;
 
                     DataSet dataSet = radiosondeData.DataSet;
-                    StreamWriter writer = new StreamWriter(new FileStream(filename, FileMode.Create));
+                    writer = new StreamWriter(new FileStream(filename, FileMode.Create));
                     DateTime launchDateTime = radiosondeData.LaunchDateTime;
                     DateTime nowUtc = DateTime.UtcNow;
                     bool hasHygrometer = hygrometerData != null;
@@ -274,6 +275,12 @@ namespace SkySonde_Processor
                 }
                 catch (Exception ex)
                 {
+                    // A file that was started is closed and removed, so no truncated file is left.
+                    if (writer != null)
+                    {
+                        writer.Close();
+                        File.Delete(filename);
+                    }
                     throw ex;
                 }
             }
@@ -297,6 +304,7 @@ namespace SkySonde_Processor
         /// </summary>
         public static void WriteICARTT(string filename, RadiosondeData radiosondeData, OzonesondeData ozonesondeData, HygrometerData hygrometerData, AbstractController.SetProgressDelegate setProgress)
         {
+            StreamWriter writer = null;
             try
             {
                 try
@@ -310,7 +318,7 @@ namespace SkySonde_Processor
                     Thread.CurrentThread.CurrentUICulture = InvariantCultureInfo;
 
                     DataSet dataSet = radiosondeData.DataSet;
-                    StreamWriter writer = new StreamWriter(new FileStream(filename, FileMode.Create));
+                    writer = new StreamWriter(new FileStream(filename, FileMode.Create));
                     DateTime launchDateTime = radiosondeData.LaunchDateTime;
                     DateTime nowUtc = DateTime.UtcNow;
                     bool hasHygrometer = hygrometerData != null;
@@ -556,6 +564,12 @@ namespace SkySonde_Processor
                 }
                 catch (Exception ex)
                 {
+                    // A file that was started is closed and removed, so no truncated file is left.
+                    if (writer != null)
+                    {
+                        writer.Close();
+                        File.Delete(filename);
+                    }
                     throw ex;
                 }
             }

@@ -42,6 +42,33 @@ namespace SkySonde_Processor.Tests
         }
 
         [Fact]
+        public void IcarttThetaInKelvinStaysInKelvin()
+        {
+            // A Theta column (K) is added to the copy of bu1246.ict.
+            string file = Path.Combine(FlightHarness.CopyToNewFolder("inputs/bu1246.ict"), "bu1246.ict");
+            var lines = File.ReadAllLines(file).ToList();
+            lines[0] = "27, 1001";
+            lines[9] = "6";
+            lines[10] += ", 1";
+            lines[11] += ", -9999";
+            for (int i = lines.Count - 4; i < lines.Count; i++)
+                lines[i] += i == lines.Count - 4 ? ", Theta" : ", 310.0";
+            lines.Insert(17, "Theta, K, potential temperature");
+            File.WriteAllLines(file, lines);
+            DataSet data = new DataLoader(file, "", DataLoader.DataLoaderOptions.NONE, p => { }).Data;
+            Assert.Equal(310.0, data[0][data.HeaderDict.IndexOf(RadiosondeHeaderNames.ThetaStrings)], 6);
+        }
+
+        [Fact]
+        public void ColumnAddedToAnEmptySetGetsTheNextHeaderIndex()
+        {
+            var data = new DataSet();
+            data.HeaderDict.AddHeaderField("Alt", "[km]", DataRow.FlagType.NONE, false);
+            Assert.Equal(1, data.AddColumn(double.NaN, "X", "[]"));
+            Assert.Equal(2, data.AddColumn(new double[0], "Y", "[]", DataRow.FlagType.NONE));
+        }
+
+        [Fact]
         public void OzoneFlagHidesTheOzoneValuesOfItsRowOnly()
         {
             DataSet data = LoadOzoneFle();

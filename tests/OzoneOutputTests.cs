@@ -191,6 +191,17 @@ namespace SkySonde_Processor.Tests
                 Assert.True(File.Exists(Path.Combine(FlightHarness.OutputDir, f)), f);
         }
 
+        [Theory]
+        [InlineData("Output ICARTT file")]
+        [InlineData("Output ICARTT DCOTSS file")]
+        public void IcarttOfRadiosondeOnlyFlightIsRefusedAndLeavesNoFile(string message)
+        {
+            FlightHarness.LoadCopy("flights/bu1234fle2.dat");
+            Exception refusal = Assert.ThrowsAny<Exception>(() => FlightHarness.Send(MessageCategory.OPTIONS_MENU, message));
+            Assert.Equal("Can't write ICARTT file for radiosonde-only flights", refusal.Message);
+            Assert.Empty(Directory.GetFiles(FlightHarness.OutputDir, "*.ict"));
+        }
+
         [Fact]
         public void IcarttDcotss()
         {

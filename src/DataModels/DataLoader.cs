@@ -1103,7 +1103,6 @@ namespace SkySonde_Processor.DataModels
             int pressureIndex = Data.HeaderDict.IndexOf(De1PressureStrings, false);
             int altitudeIndex = Data.HeaderDict.IndexOf(De1AltitudeStrings, false);
             int temperatureIndex = Data.HeaderDict.IndexOf(RadiosondeTemperatureStrings, false);
-            int thetaIndex = Data.HeaderDict.IndexOf(ThetaStrings, false);
             int humidityIndex = Data.HeaderDict.IndexOf(RadiosondeHumidityStrings, false);
             int frostpointIndex = Data.HeaderDict.IndexOf(HygrometerFrostpointStrings, false);
 
@@ -1202,12 +1201,10 @@ namespace SkySonde_Processor.DataModels
                             fieldVal = double.Parse(fieldData);
                         }
                                                
-                        // Convert Kelvin temperatures to Celsius
+                        // Convert Kelvin temperatures to Celsius (potential temperature stays in Kelvin,
+                        // as the program keeps it)
                         if (i == temperatureIndex)
                             if (Data.HeaderDict.GetHeaderFieldUnit(temperatureIndex).ToUpper().Contains("K"))
-                                fieldVal -= 273.15;
-                        if (i == thetaIndex)
-                            if (Data.HeaderDict.GetHeaderFieldUnit(thetaIndex).ToUpper().Contains("K"))
                                 fieldVal -= 273.15;
                         if (i == frostpointIndex)
                             if (Data.HeaderDict.GetHeaderFieldUnit(frostpointIndex).ToUpper().Contains("K"))

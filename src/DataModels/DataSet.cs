@@ -68,8 +68,8 @@ namespace SkySonde_Processor.DataModels
                 DataRows[i].AddField(initialValue);
             }
             // The returned index is the last field of row 0; this holds only while every row has
-            // the same field count.
-            return DataRows[0].Size() - 1;
+            // the same field count. With no rows it is the header's last field.
+            return DataRows.Count == 0 ? HeaderDict.Count - 1 : DataRows[0].Size() - 1;
         }
 
         //adds a column with no flag type, one that no flag masks
@@ -98,7 +98,7 @@ namespace SkySonde_Processor.DataModels
             {
                 DataRows[i].AddField(columnValues[i]);
             }
-            return DataRows[0].Size() - 1;
+            return DataRows.Count == 0 ? HeaderDict.Count - 1 : DataRows[0].Size() - 1;
         }
         //copies the data from the column specified by source to destination
         public void CopyColumnData(int destinationIndex, int sourceIndex)
